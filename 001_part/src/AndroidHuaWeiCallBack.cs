@@ -1,0 +1,9 @@
+using UnityEngine;
+
+
+/// <summary>
+/// The class has no members, so nothing here handles calls back from the Java side.
+/// </summary>
+public class AndroidHuaWeiCallBack :MonoBehaviour{
+
+}

@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class ChoosePayWay : MonoBehaviour {
+	public UITable table;
+	public PayWayItemCtrl[] itemPrefab;
+	public GameObject backBtn;
+	public int payWayNum;
+
+	public UILabel title;
+	public UILabel btnText;
+
+	void Start () {
+		title.text = I18NManager.Instance.GetProp("pay.choose.pay.way.title");
+		btnText.text = I18NManager.Instance.GetProp("pay.panel.back");
+		UIEventListener.Get(backBtn).onClick = OnBackBtnPress;
+		for(int i = 0; i < itemPrefab.Length; i ++){
+			PayWayItemCtrl itemCtrl = Instantiate(itemPrefab[i])as PayWayItemCtrl;
+			// The array index becomes payWayType, so prefab order fixes each item's type.
+			itemCtrl.payWayType = i;
+			itemCtrl.Init();
+			NGUITools.AddChild(table.gameObject, itemCtrl.gameObject);
+		}
+		// Lay out once, after every item has been added to the table.
+		table.Reposition();
+	}
+	
+	private void OnBackBtnPress(GameObject obj){
+		MIPayPanelManager.Instance.HideChooseWayPanel();
+	}
+	
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using I4I;
+
+/// <summary>
+/// Adds nothing to GateEntry, so all behaviour is inherited.
+/// </summary>
+public class GateManager4IxnefenIOS : GateEntry {
+		public GateManager4IxnefenIOS() {
+		}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty MonoBehaviour with no members of its own.
+/// </summary>
+public class UCIOSPlugin : MonoBehaviour
+{
+}

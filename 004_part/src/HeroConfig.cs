@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// 从.MonoBehaviour继承
+/// </summary>
+public class HeroConfig : MonoBehaviour{
+}
