@@ -1,0 +1,23 @@
+namespace Ixlarel.Asset {
+    /// <summary>
+    /// A load started by the asset or resource manager; done once it has succeeded or failed.
+    /// </summary>
+    public class AssetWork : AsyncWork {
+        bool done;
+
+        public string error;
+
+        public override bool isDone {
+            get { return done; }
+        }
+
+        public override float progress {
+            get { return done ? 1f : 0f; }
+        }
+
+        public void Finish(string error) {
+            this.error = error;
+            done = true;
+        }
+    }
+}

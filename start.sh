@@ -1,0 +1,17 @@
+#!/usr/bin/env bash
+# Starts the game servers' stand-in, runs the player with the proxy set and the given player
+# options (--data DIR, --persistent DIR, --device FILE), and stops the servers when it ends.
+set -eu
+cd "$(dirname "$0")"
+PORT=${PORT:-8787}
+dotnet build player/Player.csproj -v quiet -nologo >/dev/null
+dotnet build stubs/Servers/Servers.csproj -v quiet -nologo >/dev/null
+dotnet run --no-build --project stubs/Servers -- --port "$PORT" &
+servers=$!
+trap 'kill $servers 2>/dev/null; wait $servers 2>/dev/null || true' EXIT
+for _ in $(seq 100); do
+  (exec 3<>"/dev/tcp/127.0.0.1/$PORT") 2>/dev/null && break
+  sleep 0.1
+done
+http_proxy="http://127.0.0.1:$PORT" HTTP_PROXY="http://127.0.0.1:$PORT" no_proxy= NO_PROXY= \
+  dotnet run --no-build --project player -- "$@"

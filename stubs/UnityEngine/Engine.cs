@@ -1,0 +1,186 @@
+// Part of the game engine's stand-in: the scene, the player loop and the player's input.
+// Each frame: Start for new scripts, Update, the coroutines, LateUpdate, OnGUI, then the
+// objects destroyed during the frame go. Application.Quit ends the loop after OnApplicationQuit.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+
+using Phone;
+
+namespace UnityEngine
+{
+    public static class Engine
+    {
+        internal static readonly List<GameObject> objects = new List<GameObject>();
+        internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
+        static readonly List<Object> toDestroy = new List<Object>();
+        internal static bool quitRequested;
+
+        /// <summary>Where the log, the traces and the screen go; the player prints them.</summary>
+        public static Action<string> Output = Console.WriteLine;
+
+        /// <summary>What OnGUI drew at the last frame, one line a window, label or button.</summary>
+        public static string ScreenText { get; private set; } = "";
+
+        public static bool HasQuit { get; private set; }
+
+        /// <summary>Empties the scene and sets the paths of the data, the saved files and the phone's settings.</summary>
+        public static void Reset(string dataPath, string persistentDataPath, string deviceFile)
+        {
+            foreach (GameObject go in objects) go.destroyed = true;
+            objects.Clear();
+            behaviours.Clear();
+            toDestroy.Clear();
+            Coroutine.running.Clear();
+            quitRequested = HasQuit = false;
+            ScreenText = "";
+            Application.dataPath = Path.GetFullPath(dataPath);
+            Application.persistentDataPath = Path.GetFullPath(persistentDataPath);
+            Directory.CreateDirectory(Application.persistentDataPath);
+            Application.logCallback = null;
+            Device.Load(deviceFile);
+            PlayerPrefs.Load();
+            Time.Reset();
+            GUI.Reset();
+            Input.Reset();
+        }
+
+        internal static void Trace(string line) { Output(line); }
+
+        /// <summary>Presses the button of that caption as soon as one is drawn.</summary>
+        public static void Press(string caption) { GUI.pendingPress = caption; }
+
+        public static string PendingPress { get { return GUI.pendingPress; } }
+
+        public static void KeyDown(KeyCode key) { Input.down.Add(key); }
+
+        static List<MonoBehaviour> Live()
+        {
+            return behaviours.FindAll(b => !b.destroyed && b.awakened && b.enabled && b.gameObject.activeInHierarchy);
+        }
+
+        static void SendAll(string message, bool startedOnly)
+        {
+            foreach (MonoBehaviour b in Live())
+                if ((!startedOnly || b.started) && !b.destroyed && b.enabled && b.gameObject.activeInHierarchy) Messages.Send(b, message);
+        }
+
+        public static void Frame()
+        {
+            if (HasQuit) return;
+            Time.NextFrame();
+            foreach (MonoBehaviour b in Live())
+            {
+                if (b.started) continue;
+                b.started = true;
+                Messages.Send(b, "Start");
+            }
+            SendAll("Update", true);
+            Coroutine.Tick();
+            SendAll("LateUpdate", true);
+            GUI.BeginPass();
+            SendAll("OnGUI", true);
+            ScreenText = GUI.EndPass();
+            Input.down.Clear();
+            foreach (Object o in toDestroy.ToArray()) DestroyNow(o);
+            toDestroy.Clear();
+            if (quitRequested)
+            {
+                SendAll("OnApplicationQuit", false);
+                PlayerPrefs.Save();
+                HasQuit = true;
+                Trace("[app] quit");
+            }
+        }
+
+        /// <summary>Runs frames until the condition holds, the app quits or the time is up; true when the condition held.</summary>
+        public static bool RunUntil(Func<bool> condition, double seconds = 30)
+        {
+            DateTime end = DateTime.Now.AddSeconds(seconds);
+            while (!condition())
+            {
+                if (HasQuit || DateTime.Now > end) return false;
+                Frame();
+                Thread.Sleep(1);
+            }
+            return true;
+        }
+
+        internal static void Wake(Behaviour b)
+        {
+            if (!b.awakened)
+            {
+                b.awakened = true;
+                Messages.Send(b, "Awake");
+            }
+            if (b.enabled && !b.destroyed) Messages.Send(b, "OnEnable");
+        }
+
+        // Calls Awake and OnEnable, or OnDisable, on the scripts whose object became active or inactive.
+        internal static void ActiveChanged(GameObject go, bool active)
+        {
+            foreach (Component c in go.components.ToArray())
+            {
+                Behaviour b = c as Behaviour;
+                if (b == null || b.destroyed) continue;
+                if (active) Wake(b);
+                else if (b.awakened && b.enabled) Messages.Send(b, "OnDisable");
+            }
+            foreach (Transform child in go.transform.children.ToArray())
+                if (child.gameObject.activeSelf) ActiveChanged(child.gameObject, active);
+        }
+
+        internal static void Destroy(Object obj, bool now)
+        {
+            if (obj == null) return;
+            if (now) DestroyNow(obj);
+            else if (!toDestroy.Contains(obj)) toDestroy.Add(obj);
+        }
+
+        static void DestroyNow(Object obj)
+        {
+            if (obj.destroyed) return;
+            GameObject go = obj as GameObject;
+            if (go == null)
+            {
+                Component c = obj as Component;
+                if (c != null) DestroyComponent(c);
+                obj.destroyed = true;
+                return;
+            }
+            foreach (Transform child in go.transform.children.ToArray()) DestroyNow(child.gameObject);
+            bool active = go.activeInHierarchy;
+            foreach (Component c in go.components.ToArray())
+            {
+                Behaviour b = c as Behaviour;
+                if (b != null && b.awakened && b.enabled && active) Messages.Send(b, "OnDisable");
+                DestroyComponent(c);
+            }
+            go.transform.parent = null;
+            go.destroyed = true;
+            objects.Remove(go);
+        }
+
+        static void DestroyComponent(Component c)
+        {
+            Behaviour b = c as Behaviour;
+            if (b != null && b.awakened) Messages.Send(b, "OnDestroy");
+            c.destroyed = true;
+            c.gameObject.components.Remove(c);
+            behaviours.Remove(c as MonoBehaviour);
+        }
+
+        internal static Object FindObjectOfType(Type type)
+        {
+            if (typeof(GameObject).IsAssignableFrom(type)) return objects.Find(go => go.activeInHierarchy);
+            foreach (GameObject go in objects)
+            {
+                if (go.destroyed || !go.activeInHierarchy) continue;
+                Component c = go.GetComponent(type);
+                if (c != null) return c;
+            }
+            return null;
+        }
+    }
+}

@@ -1,0 +1,106 @@
+// Stand-in for the game engine (UnityEngine.GameObject). A GameObject is in the scene unless it
+// is an asset (a prefab out of a bundle): an asset's scripts get no Awake or Start, and Find and
+// FindObjectOfType don't see it. Scripts added to an inactive object wake when it is activated.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal readonly List<Component> components = new List<Component>();
+        internal readonly bool isAsset;
+        bool m_Active = true;
+        readonly Transform m_Transform;
+
+        public GameObject() : this("New Game Object") { }
+
+        public GameObject(string name) : this(name, false) { }
+
+        internal GameObject(string name, bool asset)
+        {
+            this.name = name;
+            isAsset = asset;
+            m_Transform = new Transform();
+            Attach(m_Transform);
+            if (!asset) Engine.objects.Add(this);
+        }
+
+        public Transform transform { get { return m_Transform; } }
+
+        public GameObject gameObject { get { return this; } }
+
+        public bool activeSelf { get { return m_Active; } }
+
+        public bool activeInHierarchy
+        {
+            get { return m_Active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+        }
+
+        internal bool inScene { get { return !isAsset && !destroyed; } }
+
+        void Attach(Component c)
+        {
+            c.m_GameObject = this;
+            components.Add(c);
+        }
+
+        // Adds without waking, as when a scene or a clone is being put together.
+        internal Component AddComponentQuiet(Type type)
+        {
+            Component c = (Component)Activator.CreateInstance(type, true);
+            Attach(c);
+            if (inScene && c is MonoBehaviour) Engine.behaviours.Add((MonoBehaviour)c);
+            return c;
+        }
+
+        public Component AddComponent(Type type)
+        {
+            Component c = AddComponentQuiet(type);
+            if (inScene && activeInHierarchy && c is Behaviour) Engine.Wake((Behaviour)c);
+            return c;
+        }
+
+        public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
+
+        public Component GetComponent(Type type) { return components.Find(type.IsInstanceOfType); }
+
+        public T GetComponent<T>() where T : Component { return (T)GetComponent(typeof(T)); }
+
+        public Component[] GetComponents(Type type) { return components.FindAll(type.IsInstanceOfType).ToArray(); }
+
+        public Component GetComponentInChildren(Type type)
+        {
+            if (!activeInHierarchy) return null;
+            Component c = GetComponent(type);
+            if (c != null) return c;
+            foreach (Transform child in transform.children)
+            {
+                c = child.gameObject.GetComponentInChildren(type);
+                if (c != null) return c;
+            }
+            return null;
+        }
+
+        public T GetComponentInChildren<T>() where T : Component { return (T)GetComponentInChildren(typeof(T)); }
+
+        public void SetActive(bool value)
+        {
+            if (m_Active == value) return;
+            bool was = activeInHierarchy;
+            m_Active = value;
+            if (inScene && was != activeInHierarchy) Engine.ActiveChanged(this, !was);
+        }
+
+        public void SetActiveRecursively(bool state)
+        {
+            foreach (Transform child in transform.children) child.gameObject.SetActiveRecursively(state);
+            SetActive(state);
+        }
+
+        public static GameObject Find(string name)
+        {
+            return Engine.objects.Find(go => !go.destroyed && go.name == name && go.activeInHierarchy);
+        }
+    }
+}

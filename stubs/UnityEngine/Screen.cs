@@ -1,0 +1,12 @@
+// Stand-in for the game engine (UnityEngine.Screen): a landscape phone screen.
+namespace UnityEngine
+{
+    public static class Screen
+    {
+        public static int width { get { return 1280; } }
+
+        public static int height { get { return 720; } }
+
+        public static int sleepTimeout = SleepTimeout.SystemSetting;
+    }
+}

@@ -1,0 +1,12 @@
+// Stand-in for the game engine (UnityEngine.Vector2).
+namespace UnityEngine
+{
+    public struct Vector2
+    {
+        public float x, y;
+
+        public Vector2(float x, float y) { this.x = x; this.y = y; }
+
+        public static Vector2 zero { get { return new Vector2(0, 0); } }
+    }
+}
