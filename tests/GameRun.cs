@@ -1,0 +1,87 @@
+// Test helper: runs the game in-process as the player does (Engine, StartupScene) on a copy of
+// the packaged data, against the servers' stand-in on a free port, set as the proxy in code.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Reflection;
+using Microsoft.AspNetCore.Builder;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public class GameRun
+{
+    static readonly string Root = Program.Root();
+    static WebApplication servers;
+
+    public readonly string DataPath = Temp();
+    public readonly string PersistentPath = Temp();
+    public readonly List<string> Lines = new List<string>();
+
+    /// <summary>Copies the packaged data, lets the test change it, then starts the game.</summary>
+    public GameRun(Action<string> changeStreamingAssets = null)
+    {
+        if (servers == null)
+        {
+            servers = GameServers.Start(0, Path.Combine(Root, "stubs", "Servers", "www"));
+            WebProxy proxy = new WebProxy(servers.Urls.First());
+            HttpClient.DefaultProxy = proxy;
+            WebRequest.DefaultWebProxy = proxy;
+        }
+        string assets = Path.Combine(DataPath, "StreamingAssets");
+        Copy(Path.Combine(Root, "StreamingAssets"), assets);
+        if (changeStreamingAssets != null) changeStreamingAssets(assets);
+        ResetStatics(typeof(AppLauncher).Assembly);
+        Engine.Output = line => Lines.Add(line);
+        Engine.Reset(DataPath, PersistentPath, Path.Combine(Root, "stubs", "device.txt"));
+        StartupScene.Load();
+    }
+
+    public bool Until(Func<bool> condition, double seconds = 20) { return Engine.RunUntil(condition, seconds); }
+
+    public bool Logged(string text) { return Lines.Any(l => l.Contains(text)); }
+
+    public bool Launched { get { return Logged("[engine] instantiate Game"); } }
+
+    static string Temp()
+    {
+        string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(dir);
+        return dir;
+    }
+
+    static void Copy(string from, string to)
+    {
+        Directory.CreateDirectory(to);
+        foreach (string file in Directory.GetFiles(from)) File.Copy(file, Path.Combine(to, Path.GetFileName(file)));
+        foreach (string dir in Directory.GetDirectories(from)) Copy(dir, Path.Combine(to, Path.GetFileName(dir)));
+    }
+
+    // A new process starts with fresh statics; each test starts the game as one. Their first
+    // values are taken before any test runs, and put back before each.
+    static readonly List<Action> restoreStatics = SnapshotStatics(typeof(AppLauncher).Assembly);
+
+    static List<Action> SnapshotStatics(Assembly game)
+    {
+        List<Action> restore = new List<Action>();
+        foreach (Type type in game.GetTypes().Where(t => !t.ContainsGenericParameters))
+        {
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+            foreach (FieldInfo f in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+            {
+                if (f.IsLiteral || f.IsInitOnly) continue;
+                object first = f.GetValue(null);
+                System.Collections.IDictionary dict = first as System.Collections.IDictionary;
+                if (dict != null && dict.Count == 0) restore.Add(() => { dict.Clear(); f.SetValue(null, dict); });
+                else restore.Add(() => f.SetValue(null, first));
+            }
+        }
+        return restore;
+    }
+
+    static void ResetStatics(Assembly game) { restoreStatics.ForEach(r => r()); }
+}

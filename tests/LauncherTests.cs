@@ -1,0 +1,70 @@
+// The launcher chain that AppLauncher drives, from the startup scene to the launched Game prefab.
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class LauncherTests
+{
+    [Fact]
+    public void StartWithUpdateDisabledReachesTheLaunch()
+    {
+        GameRun run = new GameRun(assets => File.WriteAllText(assets + "/Config/update_cfg.txt",
+            "update.enable=false\nupdateserver.update.url=http://update.example/res/android/\n"));
+
+        Assert.True(run.Until(() => run.Launched));
+        Assert.False(run.Logged("[www] http://"));
+        Assert.NotNull(GameObject.Find("Game(Clone)"));
+    }
+
+    [Fact]
+    public void StartWithTheServerUpToDateReachesTheLaunch()
+    {
+        GameRun run = new GameRun();
+
+        Assert.True(run.Until(() => run.Launched));
+        Assert.True(run.Logged("[www] http://update.example/res/android/bundle_version.txt"));
+        Assert.True(run.Logged("最新版本,无需更新"));
+        Assert.False(run.Logged("Error(") || run.Logged("Exception"));
+        Assert.True(File.Exists(run.PersistentPath + "/Config/launch.xml"));
+    }
+
+    [Fact]
+    public void BundlesLoadOnlyAfterTheBundlesTheyDependOn()
+    {
+        GameRun run = new GameRun();
+        List<string> order = new List<string>();
+        System.Action<string> log = Engine.Output;
+        Engine.Output = line =>
+        {
+            log(line);
+            if (line == "Log: LoadAssetBundle: Resources_UI")
+                order.Add("UI after config " + AssetManager.Instance.CheckBundleLoaded("config") + ", font " + AssetManager.Instance.CheckBundleLoaded("Resources_Font"));
+            else if (line.StartsWith("Log: LoadAssetBundle: ")) order.Add(line.Substring(22));
+        };
+
+        Assert.True(run.Until(() => run.Launched));
+        Assert.Equal(new[] { "config", "Resources_Font", "UI after config True, font True" }, order);
+    }
+
+    [Fact]
+    public void ALaunchPrefabMissingFromItsBundleShowsLaunchLoadFailed()
+    {
+        GameRun run = new GameRun(assets => File.WriteAllText(assets + "/Config/launch.xml",
+            "<LaunchXmlLoader><Node PackName=\"Resources_UI\" PrefabName=\"Lobby\" /></LaunchXmlLoader>"));
+
+        Assert.True(run.Until(() => Engine.ScreenText.Contains("Launch load failed!")));
+        Assert.Contains("Launch load failed! PackName=Resources_UI PrefabName=Lobby", Engine.ScreenText);
+        Assert.False(run.Launched);
+    }
+
+    [Fact]
+    public void AMissingGameConfigQuitsTheApp()
+    {
+        GameRun run = new GameRun(assets => File.Delete(assets + "/Config/game_cfg.txt"));
+
+        Assert.True(run.Until(() => Engine.HasQuit));
+        Assert.True(run.Logged("GameLauncher read game config failed!"));
+        Assert.False(run.Logged("i18.txt"));
+    }
+}
