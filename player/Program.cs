@@ -1,6 +1,7 @@
 // The start: sets the engine stand-in's paths, loads the startup scene and runs frames, printing
 // the log and, when it changes, the screen. Input lines from stdin:
 //   press <button caption> | key <KeyCode> | quit
+// and prints what the game puts on the clipboard.
 // It ends at Application.Quit, at `quit`, or once stdin has ended and the log has been quiet for 3 s.
 using System;
 using System.Collections.Concurrent;
@@ -23,7 +24,7 @@ public static class Program
     public static int Main(string[] args)
     {
         string root = Root();
-        string data = root, persistent = Path.Combine(Path.GetTempPath(), "game-persistent"), device = Path.Combine(root, "stubs", "device.txt");
+        string scene = null, data = root, persistent = Path.Combine(Path.GetTempPath(), "game-persistent"), device = Path.Combine(root, "stubs", "device.txt");
         for (int i = 0; i < args.Length; i++)
         {
             string value = i + 1 < args.Length ? args[i + 1] : null;
@@ -32,8 +33,9 @@ public static class Program
                 case "--data": data = value; i++; break;
                 case "--persistent": persistent = value; i++; break;
                 case "--device": device = value; i++; break;
+                case "--scene": scene = value; i++; break;
                 default:
-                    Console.Error.WriteLine("usage: player [--data DIR] [--persistent DIR] [--device FILE]");
+                    Console.Error.WriteLine("usage: player [--data DIR] [--persistent DIR] [--device FILE] [--scene errors]");
                     return 2;
             }
         }
@@ -42,6 +44,11 @@ public static class Program
         Engine.Reset(data, persistent, device);
         Console.WriteLine("[player] data " + Application.dataPath + ", saved files " + Application.persistentDataPath);
         StartupScene.Load();
+        if (scene != null && !StartupScene.Add(scene))
+        {
+            Console.Error.WriteLine("[player] no scene " + scene);
+            return 2;
+        }
 
         ConcurrentQueue<string> input = new ConcurrentQueue<string>();
         bool inputEnded = false;
@@ -54,7 +61,7 @@ public static class Program
         reader.IsBackground = true;
         reader.Start();
 
-        string screen = "";
+        string screen = "", clipboard = GUIUtility.systemCopyBuffer;
         while (!Engine.HasQuit)
         {
             string command;
@@ -64,6 +71,11 @@ public static class Program
             {
                 screen = Engine.ScreenText;
                 Engine.Output("--- screen ---\n" + (screen.Length == 0 ? "(nothing)\n" : screen) + "--------------");
+            }
+            if (GUIUtility.systemCopyBuffer != clipboard)
+            {
+                clipboard = GUIUtility.systemCopyBuffer;
+                Engine.Output("--- clipboard ---\n" + clipboard + "-----------------");
             }
             if (inputEnded && input.IsEmpty && (DateTime.Now - lastOutput).TotalSeconds > 3)
             {

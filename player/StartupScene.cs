@@ -27,4 +27,16 @@ public static class StartupScene
         app.mySkin = skin;
         launcher.SetActive(true);
     }
+
+    /// <summary>Adds another scene's objects: "errors" is the on-screen log viewer (ErrorDisplay).</summary>
+    public static bool Add(string scene)
+    {
+        switch (scene)
+        {
+            case "errors":
+                new GameObject("ErrorDisplay").AddComponent<ErrorDisplay>();
+                return true;
+        }
+        return false;
+    }
 }

@@ -19,12 +19,16 @@ public class GameRun
     static WebApplication servers;
 
     public readonly string DataPath = Temp();
-    public readonly string PersistentPath = Temp();
-    public readonly List<string> Lines = new List<string>();
+    public readonly string PersistentPath;
+    readonly List<string> lines = new List<string>();
 
-    /// <summary>Copies the packaged data, lets the test change it, then starts the game.</summary>
-    public GameRun(Action<string> changeStreamingAssets = null)
+    /// <summary>
+    /// Copies the packaged data (of a folder under the repository, when named), lets the test
+    /// change it, then starts the game with the saved files of an earlier run, when given.
+    /// </summary>
+    public GameRun(Action<string> changeStreamingAssets = null, string data = "", string persistent = null)
     {
+        PersistentPath = persistent ?? Temp();
         if (servers == null)
         {
             servers = GameServers.Start(0, Path.Combine(Root, "stubs", "Servers", "www"));
@@ -33,21 +37,26 @@ public class GameRun
             WebRequest.DefaultWebProxy = proxy;
         }
         string assets = Path.Combine(DataPath, "StreamingAssets");
-        Copy(Path.Combine(Root, "StreamingAssets"), assets);
+        Copy(Path.Combine(Root, data, "StreamingAssets"), assets);
         if (changeStreamingAssets != null) changeStreamingAssets(assets);
         ResetStatics(typeof(AppLauncher).Assembly);
-        Engine.Output = line => Lines.Add(line);
+        Engine.Output = Add;
+        GameServers.Log = Add;
         Engine.Reset(DataPath, PersistentPath, Path.Combine(Root, "stubs", "device.txt"));
         StartupScene.Load();
     }
 
     public bool Until(Func<bool> condition, double seconds = 20) { return Engine.RunUntil(condition, seconds); }
 
-    public bool Logged(string text) { return Lines.Any(l => l.Contains(text)); }
+    void Add(string line) { lock (lines) lines.Add(line); }
+
+    public int Count(string text) { lock (lines) return lines.Count(l => l.Contains(text)); }
+
+    public bool Logged(string text) { return Count(text) > 0; }
 
     public bool Launched { get { return Logged("[engine] instantiate Game"); } }
 
-    static string Temp()
+    public static string Temp()
     {
         string dir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(dir);

@@ -18,15 +18,17 @@ public class LauncherTests
     }
 
     [Fact]
-    public void StartWithTheServerUpToDateReachesTheLaunch()
+    public void AStartWithTheServerUpToDateDownloadsNothingAndReachesTheLaunch()
     {
-        GameRun run = new GameRun();
+        GameRun first = new GameRun();
+        Assert.True(first.Until(() => first.Launched));
 
+        GameRun run = new GameRun(persistent: first.PersistentPath);
         Assert.True(run.Until(() => run.Launched));
         Assert.True(run.Logged("[www] http://update.example/res/android/bundle_version.txt"));
         Assert.True(run.Logged("最新版本,无需更新"));
+        Assert.False(run.Logged(".assetbundle?db="));
         Assert.False(run.Logged("Error(") || run.Logged("Exception"));
-        Assert.True(File.Exists(run.PersistentPath + "/Config/launch.xml"));
     }
 
     [Fact]

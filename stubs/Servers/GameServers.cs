@@ -1,6 +1,6 @@
 // Stand-in for the game's servers, behind one HTTP port that the player and the tests use as
 // their proxy, so the hosts the code names keep their names. By host and path:
-// any GET of a file under www/<host>/... is the update server.
+// any GET of a file under www/<host>/... is the update server (ranges too).
 using System.Net;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
@@ -10,6 +10,9 @@ using Microsoft.Extensions.Logging;
 
 public class GameServers
 {
+    /// <summary>Where each request is told (the console; the tests read it).</summary>
+    public static Action<string> Log = Console.WriteLine;
+
     readonly string www;
 
     GameServers(string www)
@@ -33,7 +36,8 @@ public class GameServers
     async Task Handle(HttpContext ctx)
     {
         HttpRequest req = ctx.Request;
-        Console.WriteLine("[servers] " + req.Method + " " + req.Host + req.Path + req.QueryString);
+        string range = req.Headers.Range.Count > 0 ? " Range: " + req.Headers.Range : "";
+        Log("[servers] " + req.Method + " " + req.Host + req.Path + req.QueryString + range);
         if (HttpMethods.IsGet(req.Method))
         {
             string root = Path.Combine(www, req.Host.Host);
