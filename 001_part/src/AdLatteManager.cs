@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Xml;
-using System.Diagnostics;
 using System.Collections;
 using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using LitJson;
 using System.Text;
 using System.IO;
-using SimpleJson;
 
 // 用户对象
 public class DranenexUser {
@@ -69,6 +68,10 @@ public class DranenexUser {
 
     [DllImport("wsplugin")]
     private static extern int Decode_Text(byte[] arrBuff, int nBuffSize, string strDeviceInfo, string strKey, byte[] arrText, ref int nTextSize);
+
+    public enum LoginResult { RESULT_ERROR = -1, RESULT_NEXT_MAIL = -2, RESULT_NEXT_ISLOGIN = 0, RESULT_NEXT_WST = 1 }
+
+    public enum LoginType { LT_DRANENEX_EMAIL_ID = 1, LT_DRANENEX_EMAIL_TICKET = 3, LT_Weibo_ID, LT_Weibo_TICKET }
 
     public DranenexUser() {
         Clear();
@@ -276,7 +279,7 @@ public class DranenexUser {
         return false;
     }
 
-    public static DranenexUser LoadAndroidDranenexId(string macAddress) {
+    public static DranenexUser LoadAndroidDranenexId(string macAddress = "") {
         string androidFileDir = WSAccMgr.androidSDCardPath;
 
         string wsFilePath = androidFileDir + WSAccMgr.androidDranenexPath + "/" + WSAccMgr.androidFileName;
@@ -346,7 +349,7 @@ public class DranenexUser {
         return null;
     }
 
-    public static bool SaveAndroidDranenexId(DranenexUser item, string macAddress) {
+    public static bool SaveAndroidDranenexId(DranenexUser item, string macAddress = "") {
         string androidFileDir = WSAccMgr.androidSDCardPath;
 
         string androidDir = androidFileDir + WSAccMgr.androidDranenexPath;

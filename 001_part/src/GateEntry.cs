@@ -15,6 +15,8 @@ public class GateEntry : MonoBehaviour
     private string _IosAdvertisingID;
     private string _IosForVendorID;
 
+    protected static AbstractGame AbstractGame { get { return AbstractGameDefine.AbstractGame; } }
+
     private void InitContext()
     {
         Debug.Log("GateEntry InitContext() begin");

@@ -1,8 +1,6 @@
 using System;
 using UnityEngine;
-using Protocols;
-using AbstractGameDefine;
-using I4I;
+using static AbstractGameDefine;
 
 /// <summary>
 /// Gate entry for one iOS channel. It reads settings keyed by "current_stype" and starts login.

@@ -1,5 +1,4 @@
 using UnityEngine;
-using I4I;
 
 /// <summary>
 /// Adds nothing to GateEntry, so all behaviour is inherited.

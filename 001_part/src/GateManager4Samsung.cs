@@ -3,7 +3,7 @@ using System;
 using UnityEngine;
 using UJNet.Data;
 
-using AbstractGameDefine;
+using static AbstractGameDefine;
 
 public class GateManager4Samsung : GateEntry
 {

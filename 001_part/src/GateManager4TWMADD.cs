@@ -2,7 +2,7 @@ using System;
 
 using UnityEngine;
 using UJNet;
-using AbstractGameDefine;
+using static AbstractGameDefine;
 
 public class GateManager4TWMADD : GateEntry
 {

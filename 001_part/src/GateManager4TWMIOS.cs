@@ -2,7 +2,7 @@ using UnityEngine;
 using System;
 using UJNet.Data;
 using UJNet;
-using AbstractGameDefine;
+using static AbstractGameDefine;
 
 /// <summary>
 /// Login gate for the twmios channel. It registers network and game hooks, sends the gate request,

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UJNet.Data;
 using UJNet;
-using AbstractGameDefine;
+using static AbstractGameDefine;
 
 /// <summary>
 /// UC channel gate entry that holds its own settings and request tags.

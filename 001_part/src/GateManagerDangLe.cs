@@ -1,7 +1,7 @@
 using UnityEngine;
 using UJNet.Data;
 using UJNet;
-using AbstractGameDefine;
+using static AbstractGameDefine;
 
 /// <summary>
 /// DangLe channel gate entry holding its own settings and request tags.

@@ -1,9 +1,5 @@
 using UnityEngine;
-using SelveLix;
-using MojingSDK;
-using Common;
-using UI;
-using Game;
+using SelveLix = UJNet;
 
 /************************************************************************
 华为渠道GateManager 管理器的实现文件。

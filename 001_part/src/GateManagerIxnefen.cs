@@ -1,7 +1,7 @@
 using UnityEngine;
 using UJNet.Data;
 using UJNet;
-using AbstractGameDefine;
+using static AbstractGameDefine;
 
 /// <summary>
 /// Ixnefen channel gate entry. It keeps SDK status codes, ids and request tags.

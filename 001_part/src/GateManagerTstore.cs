@@ -3,7 +3,7 @@ using System.Net;
 using UJNet;
 using UJNet.Data;
 using UnityEngine;
-using AbstractGameDefine;
+using static AbstractGameDefine;
 
 /// <summary>
 /// Gate login for the T store channel: the WSAccMgr login or ticket check yields a dranenex id, sent

@@ -1,4 +1,3 @@
-using Requests;
 using UJNet;
 using UJNet.Data;
 using UnityEngine;

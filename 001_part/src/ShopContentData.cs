@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UJNet.Data;
+using UnityEngine;
 
 public class ShopContentData
 {

@@ -1,8 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Common;
-using AbstractGameDefine;
+using static AbstractGameDefine;
 using UJNet;
 using LitJson;
 
@@ -104,6 +103,8 @@ public class WSAccMgr : MonoBehaviour
 	private string _sessionId;
 
 	public int curLoginType;
+
+	private static AbstractGame AbstractGame { get { return AbstractGameDefine.AbstractGame; } }
 	void Awake()
 	{
 		gameObject.name = "WSAccMgr";
@@ -268,7 +269,7 @@ public class WSAccMgr : MonoBehaviour
 	}
 	
 	
-	public void CheckTicket(int loginType, string email, string passwold, bool sync)
+	public void CheckTicket(int loginType, string email, string passwold, bool sync = false)
 	{
 		CheckTicket(loginType, email,passwold,sync,false);
 	}

@@ -21,7 +21,7 @@ public class WSAccountPanel : MonoBehaviour
         GameObject.DontDestroyOnLoad(gameObject);
     }
     /// <summary>显示登录界面，不做检查 </summary>
-    public void OpenLogin(bool showBackBtn)
+    public void OpenLogin(bool showBackBtn = false)
     {
         Debug.Log("/// OpenLogin " + showBackBtn);
         // The panel itself must be active, or the child screen opened below stays hidden.

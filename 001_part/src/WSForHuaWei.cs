@@ -1,8 +1,6 @@
 using UnityEngine;
-using Requests;
 using UJNet;
 using UJNet.Data;
-using SimpleJson;
 
 public class WSForHuaWei:MonoBehaviour
 {

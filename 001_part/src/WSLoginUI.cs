@@ -1,8 +1,6 @@
 using System;
 using System.Net.Sockets;
 using UnityEngine;
-using GF;
-using GF.Connector;
 
 public class WSLoginUI : MonoBehaviour {
 

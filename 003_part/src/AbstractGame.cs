@@ -89,7 +89,7 @@ public interface AbstractGame
 	// 登陆新账号
 	void OnNewAccountLogined ();
 	// 加载玩家信息
-	void LoadPlayerInfo (bool sync);
+	void LoadPlayerInfo (bool sync = false);
 	// 玩家信息加载完成
 	void OnAfterPlayerInfoLoaded ();
 

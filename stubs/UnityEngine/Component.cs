@@ -20,5 +20,7 @@ namespace UnityEngine
         public Component GetComponentInChildren(Type type) { return m_GameObject.GetComponentInChildren(type); }
 
         public T GetComponentInChildren<T>() where T : Component { return m_GameObject.GetComponentInChildren<T>(); }
+
+        public void SendMessage(string methodName, object value = null) { m_GameObject.SendMessage(methodName, value); }
     }
 }

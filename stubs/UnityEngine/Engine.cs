@@ -15,6 +15,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         static readonly List<Object> toDestroy = new List<Object>();
+        static readonly System.Collections.Concurrent.ConcurrentQueue<Action> nextFrame = new System.Collections.Concurrent.ConcurrentQueue<Action>();
         internal static bool quitRequested;
 
         /// <summary>Where the log, the traces and the screen go; the player prints them.</summary>
@@ -33,6 +34,8 @@ namespace UnityEngine
             behaviours.Clear();
             toDestroy.Clear();
             Coroutine.running.Clear();
+            Action pending;
+            while (nextFrame.TryDequeue(out pending)) { }
             quitRequested = HasQuit = false;
             ScreenText = "";
             Application.dataPath = Path.GetFullPath(dataPath);
@@ -55,6 +58,24 @@ namespace UnityEngine
 
         public static void KeyDown(KeyCode key) { Input.down.Add(key); }
 
+        /// <summary>
+        /// What the phone's native side does with UnitySendMessage: at the start of the next frame,
+        /// the named active object gets the message with the text.
+        /// </summary>
+        public static void UnitySendMessage(string objectName, string methodName, string message)
+        {
+            nextFrame.Enqueue(() =>
+            {
+                Trace("[phone] " + objectName + "." + methodName + "(" + message + ")");
+                GameObject go = GameObject.Find(objectName);
+                if (go == null) Debug.LogError("SendMessage: no object " + objectName);
+                else go.SendMessage(methodName, message);
+            });
+        }
+
+        /// <summary>Runs an outside service's answer at the start of the next frame, on the main thread.</summary>
+        public static void NextFrame(Action action) { nextFrame.Enqueue(action); }
+
         static List<MonoBehaviour> Live()
         {
             return behaviours.FindAll(b => !b.destroyed && b.awakened && b.enabled && b.gameObject.activeInHierarchy);
@@ -70,6 +91,8 @@ namespace UnityEngine
         {
             if (HasQuit) return;
             Time.NextFrame();
+            Action queued;
+            for (int n = nextFrame.Count; n > 0 && nextFrame.TryDequeue(out queued); n--) queued();
             foreach (MonoBehaviour b in Live())
             {
                 if (b.started) continue;

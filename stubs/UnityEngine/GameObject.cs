@@ -98,6 +98,21 @@ namespace UnityEngine
             SetActive(state);
         }
 
+        /// <summary>Calls the method of that name, private ones too, on every script of the object.</summary>
+        public void SendMessage(string methodName, object value = null)
+        {
+            bool answered = false;
+            Type[] args = new[] { value == null ? typeof(string) : value.GetType() };
+            foreach (Component c in components.ToArray())
+            {
+                System.Reflection.MethodInfo m = Messages.Find(c.GetType(), methodName, args) ?? Messages.Find(c.GetType(), methodName, Type.EmptyTypes);
+                if (m == null) continue;
+                answered = true;
+                Messages.Invoke(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
+            }
+            if (!answered) Debug.LogError("SendMessage " + methodName + " has no receiver!");
+        }
+
         public static GameObject Find(string name)
         {
             return Engine.objects.Find(go => !go.destroyed && go.name == name && go.activeInHierarchy);
