@@ -1,11 +1,14 @@
 // The start: sets the engine stand-in's paths, loads the startup scene and runs frames, printing
-// the log and, when it changes, the screen. Input lines from stdin:
-//   press <button caption> | key <KeyCode> | quit
+// the log and, when it changes, the screen: what OnGUI drew and the NGUI objects shown. Input
+// lines from stdin:
+//   press <button caption> | click <GameObject name> | type <GameObject name> <text>
+//   key <KeyCode> | send <GameObject name> <method> [text] | quit
 // and prints what the game puts on the clipboard.
 // It ends at Application.Quit, at `quit`, or once stdin has ended and the log has been quiet for 3 s.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
+using System.Text;
 using System.Threading;
 using UnityEngine;
 
@@ -61,15 +64,22 @@ public static class Program
         reader.IsBackground = true;
         reader.Start();
 
-        string screen = "", clipboard = GUIUtility.systemCopyBuffer;
+        string screen = "", clipboard = GUIUtility.systemCopyBuffer, waiting = null;
         while (!Engine.HasQuit)
         {
+            // A command for a button or object not shown yet waits for it; later lines wait behind it.
             string command;
-            if (Engine.PendingPress == null && input.TryDequeue(out command)) Run(command.Trim());
-            Engine.Frame();
-            if (Engine.ScreenText != screen)
+            if (waiting == null && Engine.PendingPress == null && input.TryDequeue(out command) && command.Trim().Length > 0)
             {
-                screen = Engine.ScreenText;
+                waiting = command.Trim();
+                Engine.Output("> " + waiting);
+            }
+            if (waiting != null && Run(waiting)) waiting = null;
+            Engine.Frame();
+            string shown = Engine.ScreenText + Shown();
+            if (shown != screen)
+            {
+                screen = shown;
                 Engine.Output("--- screen ---\n" + (screen.Length == 0 ? "(nothing)\n" : screen) + "--------------");
             }
             if (GUIUtility.systemCopyBuffer != clipboard)
@@ -80,6 +90,7 @@ public static class Program
             if (inputEnded && input.IsEmpty && (DateTime.Now - lastOutput).TotalSeconds > 3)
             {
                 if (Engine.PendingPress != null) Console.WriteLine("[player] no button \"" + Engine.PendingPress + "\" was shown");
+                if (waiting != null) Console.WriteLine("[player] not done, nothing to do it on: " + waiting);
                 break;
             }
             Thread.Sleep(15);
@@ -88,22 +99,63 @@ public static class Program
         return 0;
     }
 
-    static void Run(string command)
+    /// <summary>The NGUI objects shown: labels (name: text), buttons ([name] caption) and toggles.</summary>
+    public static string Shown()
     {
-        if (command.Length == 0) return;
-        Engine.Output("> " + command);
+        StringBuilder text = new StringBuilder();
+        foreach (Component c in UnityEngine.Object.FindObjectsOfType(typeof(MonoBehaviour)))
+        {
+            UILabel label = c as UILabel;
+            bool button = c.GetComponent<UIButton>() != null || c.GetComponent<UIEventListener>() != null;
+            if (label != null) text.Append(button ? "[" + c.name + "] " : c.name + ": ").Append(label.text).Append('\n');
+            else if (c is UIToggle) text.Append("[" + c.name + "] ").Append(((UIToggle)c).value ? "on" : "off").Append('\n');
+            else if (c is UIEventListener && c.GetComponent<UILabel>() == null) text.Append("[" + c.name + "]\n");
+        }
+        return text.ToString();
+    }
+
+    /// <summary>A touch on the NGUI object of that name: NGUI sends it OnClick.</summary>
+    public static bool Click(string name)
+    {
+        GameObject go = GameObject.Find(name);
+        if (go != null) go.SendMessage("OnClick");
+        return go != null;
+    }
+
+    /// <summary>Text typed into the NGUI input of that name, which its label holds.</summary>
+    public static bool Type(string name, string text)
+    {
+        GameObject go = GameObject.Find(name);
+        UILabel label = go == null ? null : go.GetComponent<UILabel>();
+        if (label != null) label.text = text;
+        return label != null;
+    }
+
+    /// <summary>Carries out an input line; false while the object it names is not shown.</summary>
+    static bool Run(string command)
+    {
         string[] parts = command.Split(new[] { ' ' }, 2);
         string arg = parts.Length > 1 ? parts[1] : "";
         KeyCode key;
         switch (parts[0])
         {
-            case "press": Engine.Press(arg); break;
+            case "press": Engine.Press(arg); return true;
+            case "click": return Click(arg);
+            case "type":
+                string[] typed = arg.Split(new[] { ' ' }, 2);
+                return Type(typed[0], typed.Length > 1 ? typed[1] : "");
             case "key":
                 if (Enum.TryParse(arg, out key)) Engine.KeyDown(key);
                 else Console.WriteLine("[player] no key " + arg);
-                break;
-            case "quit": Application.Quit(); break;
-            default: Console.WriteLine("[player] commands: press <caption>, key <KeyCode>, quit"); break;
+                return true;
+            case "send":
+                string[] sent = arg.Split(new[] { ' ' }, 3);
+                if (sent.Length < 2) Console.WriteLine("[player] send <GameObject name> <method> [text]");
+                else Engine.UnitySendMessage(sent[0], sent[1], sent.Length > 2 ? sent[2] : "");
+                return true;
+            case "quit": Application.Quit(); return true;
         }
+        Console.WriteLine("[player] commands: press <caption>, click <name>, type <name> <text>, key <KeyCode>, send <name> <method> [text], quit");
+        return true;
     }
 }

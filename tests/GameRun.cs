@@ -24,14 +24,15 @@ public class GameRun
 
     /// <summary>
     /// Copies the packaged data (of a folder under the repository, when named), lets the test
-    /// change it, then starts the game with the saved files of an earlier run, when given.
+    /// change it, then starts the game with the saved files of an earlier run, when given; without
+    /// the startup scene, the engine runs an empty scene.
     /// </summary>
-    public GameRun(Action<string> changeStreamingAssets = null, string data = "", string persistent = null)
+    public GameRun(Action<string> changeStreamingAssets = null, string data = "", string persistent = null, bool startup = true)
     {
         PersistentPath = persistent ?? Temp();
         if (servers == null)
         {
-            servers = GameServers.Start(0, Path.Combine(Root, "stubs", "Servers", "www"));
+            servers = GameServers.Start(0, Path.Combine(Root, "stubs", "Servers", "www"), Path.Combine(Temp(), "servers-state.json"));
             WebProxy proxy = new WebProxy(servers.Urls.First());
             HttpClient.DefaultProxy = proxy;
             WebRequest.DefaultWebProxy = proxy;
@@ -43,7 +44,7 @@ public class GameRun
         Engine.Output = Add;
         GameServers.Log = Add;
         Engine.Reset(DataPath, PersistentPath, Path.Combine(Root, "stubs", "device.txt"));
-        StartupScene.Load();
+        if (startup) StartupScene.Load();
     }
 
     public bool Until(Func<bool> condition, double seconds = 20) { return Engine.RunUntil(condition, seconds); }

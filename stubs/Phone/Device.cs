@@ -12,6 +12,7 @@ namespace Phone
         public static void Load(string file)
         {
             settings.Clear();
+            Activity.Reset();
             foreach (string line in File.ReadAllLines(file))
             {
                 int pos = line.IndexOf('=');

@@ -1,7 +1,9 @@
 // Stand-in for the game's servers, behind one HTTP port that the player and the tests use as
 // their proxy, so the hosts the code names keep their names. By host and path:
-// any GET of a file under www/<host>/... is the update server (ranges too).
+// any GET of a file under www/<host>/... is the update server (ranges too); any other POST is
+// the gate or game server (GameServer). Accounts are kept in the state file (--state).
 using System.Net;
+using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Http;
@@ -14,16 +16,18 @@ public class GameServers
     public static Action<string> Log = Console.WriteLine;
 
     readonly string www;
+    readonly GameServer game;
 
-    GameServers(string www)
+    GameServers(string www, ServerState state)
     {
         this.www = Path.GetFullPath(www);
+        game = new GameServer(state);
     }
 
     /// <summary>Starts listening on 127.0.0.1 (port 0: a free one); the url it answers on is in app.Urls.</summary>
-    public static WebApplication Start(int port, string www)
+    public static WebApplication Start(int port, string www, string stateFile)
     {
-        GameServers servers = new GameServers(www);
+        GameServers servers = new GameServers(www, ServerState.Load(stateFile));
         WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
         builder.Logging.ClearProviders();
         builder.WebHost.UseKestrel(o => o.Listen(IPAddress.Loopback, port));
@@ -48,19 +52,29 @@ public class GameServers
                 return;
             }
         }
+        else
+        {
+            JsonNode request = JsonNode.Parse(await new StreamReader(req.Body).ReadToEndAsync());
+            int cmd = (int)request["cmd"];
+            JsonObject answer = game.Answer(cmd, request["data"], request["scope"]);
+            Log("[servers]   cmd " + cmd + " " + request["data"]?.ToJsonString() + " -> " + answer.ToJsonString());
+            await ctx.Response.WriteAsync(new JsonObject { ["cmd"] = cmd, ["data"] = answer }.ToJsonString());
+            return;
+        }
         ctx.Response.StatusCode = 404;
     }
 
     public static void Main(string[] args)
     {
         int port = 8787;
-        string www = "stubs/Servers/www";
+        string www = "stubs/Servers/www", state = Path.Combine(Path.GetTempPath(), "game-servers-state.json");
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             if (args[i] == "--port") port = int.Parse(args[i + 1]);
             else if (args[i] == "--www") www = args[i + 1];
+            else if (args[i] == "--state") state = args[i + 1];
         }
-        WebApplication app = Start(port, www);
+        WebApplication app = Start(port, www, state);
         Console.WriteLine("[servers] listening on " + string.Join(", ", app.Urls));
         app.WaitForShutdown();
     }

@@ -14,6 +14,7 @@ namespace UnityEngine
         {
             { "com.unity3d.player.UnityPlayer", typeof(Phone.UnityPlayer) },
             { "cn.ralvotra.plugin.RalvotraPlugin", typeof(Phone.RalvotraPlugin) },
+            { "com.tstore.dev.sg.AdTstoreTnk", typeof(Phone.AdTstoreTnk) },
         };
 
         protected readonly Type type;
@@ -34,6 +35,8 @@ namespace UnityEngine
         {
             target = Activator.CreateInstance(type, args);
         }
+
+        internal static AndroidJavaObject Create(string className) { return new AndroidJavaObject(className); }
 
         static object Wrap(object value, Type wanted)
         {

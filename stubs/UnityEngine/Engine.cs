@@ -196,14 +196,20 @@ namespace UnityEngine
 
         internal static Object FindObjectOfType(Type type)
         {
-            if (typeof(GameObject).IsAssignableFrom(type)) return objects.Find(go => go.activeInHierarchy);
+            Object[] found = FindObjectsOfType(type);
+            return found.Length > 0 ? found[0] : null;
+        }
+
+        internal static Object[] FindObjectsOfType(Type type)
+        {
+            List<Object> found = new List<Object>();
             foreach (GameObject go in objects)
             {
                 if (go.destroyed || !go.activeInHierarchy) continue;
-                Component c = go.GetComponent(type);
-                if (c != null) return c;
+                if (type.IsInstanceOfType(go)) found.Add(go);
+                else found.AddRange(go.GetComponents(type));
             }
-            return null;
+            return found.ToArray();
         }
     }
 }

@@ -47,5 +47,7 @@ namespace UnityEngine
         public static Object FindObjectOfType(Type type) { return Engine.FindObjectOfType(type); }
 
         public static T FindObjectOfType<T>() where T : Object { return (T)Engine.FindObjectOfType(typeof(T)); }
+
+        public static Object[] FindObjectsOfType(Type type) { return Engine.FindObjectsOfType(type); }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Http;
 using System.Text;
 using System.Threading.Tasks;
 using LitJson;
@@ -12,7 +13,7 @@ using UnityEngine;
 namespace UJNet
 {
     /// <summary>
-    /// The game's net layer over HTTP. SendRequest posts {cmd, data, scope} as JSON to the game
+    /// The game's net layer over HTTP (through the proxy that http_proxy names). SendRequest posts {cmd, data, scope} as JSON to the game
     /// server and hands the reply's data to the response listeners; HttpPost and HttpGet hand the
     /// reply's text to the http response listeners. A failed request goes to the error listeners
     /// with its link key. A sync request is answered before the call returns, any other on the main
@@ -141,24 +142,41 @@ namespace UJNet
             }
         }
 
+        /// <summary>
+        /// A failure comes as the WebException the error listeners tell apart: ConnectFailure,
+        /// NameResolutionFailure, Timeout, ProtocolError (an HTTP error status) or UnknownError.
+        /// </summary>
         private static string Fetch(string method, string url, string body, string contentType)
         {
-            HttpWebRequest request = (HttpWebRequest)WebRequest.Create(url);
-            request.Method = method;
-            request.Timeout = 15000;
-            if (body != null)
+            using (HttpClient http = new HttpClient())
+            using (HttpRequestMessage request = new HttpRequestMessage(new HttpMethod(method), url))
             {
-                byte[] bytes = Encoding.UTF8.GetBytes(body);
-                request.ContentType = contentType;
-                using (Stream stream = request.GetRequestStream())
+                http.Timeout = TimeSpan.FromSeconds(15);
+                if (body != null)
                 {
-                    stream.Write(bytes, 0, bytes.Length);
+                    request.Content = new StringContent(body, Encoding.UTF8, contentType);
                 }
-            }
-            using (WebResponse response = request.GetResponse())
-            using (StreamReader reader = new StreamReader(response.GetResponseStream(), Encoding.UTF8))
-            {
-                return reader.ReadToEnd();
+                try
+                {
+                    using (HttpResponseMessage response = http.SendAsync(request).GetAwaiter().GetResult())
+                    {
+                        if (!response.IsSuccessStatusCode)
+                        {
+                            throw new WebException("The remote server returned an error: (" + (int)response.StatusCode + ") " + response.ReasonPhrase, WebExceptionStatus.ProtocolError);
+                        }
+                        return response.Content.ReadAsStringAsync().GetAwaiter().GetResult();
+                    }
+                }
+                catch (HttpRequestException e)
+                {
+                    WebExceptionStatus status = e.HttpRequestError == HttpRequestError.NameResolutionError ? WebExceptionStatus.NameResolutionFailure
+                        : e.HttpRequestError == HttpRequestError.ConnectionError ? WebExceptionStatus.ConnectFailure : WebExceptionStatus.UnknownError;
+                    throw new WebException(e.Message, e, status, null);
+                }
+                catch (TaskCanceledException e)
+                {
+                    throw new WebException("The operation has timed out.", e, WebExceptionStatus.Timeout, null);
+                }
             }
         }
 
