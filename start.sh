@@ -1,12 +1,13 @@
 #!/usr/bin/env bash
-# Starts the game servers' stand-in, runs the player with the proxy set and the given player
-# options (--data DIR, --persistent DIR, --device FILE), and stops the servers when it ends.
+# Starts the game servers' stand-in (with the options in SERVERS_OPTIONS, e.g. --gate-closed MSG),
+# runs the player with the proxy set and the given player options (--data DIR, --persistent DIR,
+# --device FILE, --scene NAME), and stops the servers when it ends.
 set -eu
 cd "$(dirname "$0")"
 PORT=${PORT:-8787}
 dotnet build player/Player.csproj -v quiet -nologo >/dev/null
 dotnet build stubs/Servers/Servers.csproj -v quiet -nologo >/dev/null
-dotnet run --no-build --project stubs/Servers -- --port "$PORT" &
+dotnet run --no-build --project stubs/Servers -- --port "$PORT" ${SERVERS_OPTIONS:-} &
 servers=$!
 trap 'kill $servers 2>/dev/null; wait $servers 2>/dev/null || true' EXIT
 for _ in $(seq 100); do

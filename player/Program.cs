@@ -149,8 +149,11 @@ public static class Program
                 else Console.WriteLine("[player] no key " + arg);
                 return true;
             case "send":
+                // The phone's answers come late: this one waits until the object is there and the
+                // game has been quiet for half a second.
                 string[] sent = arg.Split(new[] { ' ' }, 3);
                 if (sent.Length < 2) Console.WriteLine("[player] send <GameObject name> <method> [text]");
+                else if (GameObject.Find(sent[0]) == null || (DateTime.Now - lastOutput).TotalSeconds < 0.5) return false;
                 else Engine.UnitySendMessage(sent[0], sent[1], sent.Length > 2 ? sent[2] : "");
                 return true;
             case "quit": Application.Quit(); return true;

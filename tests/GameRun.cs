@@ -7,7 +7,6 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Reflection;
-using Microsoft.AspNetCore.Builder;
 using UnityEngine;
 using Xunit;
 
@@ -16,7 +15,7 @@ using Xunit;
 public class GameRun
 {
     static readonly string Root = Program.Root();
-    static WebApplication servers;
+    public static GameServers Servers;
 
     public readonly string DataPath = Temp();
     public readonly string PersistentPath;
@@ -30,10 +29,10 @@ public class GameRun
     public GameRun(Action<string> changeStreamingAssets = null, string data = "", string persistent = null, bool startup = true)
     {
         PersistentPath = persistent ?? Temp();
-        if (servers == null)
+        if (Servers == null)
         {
-            servers = GameServers.Start(0, Path.Combine(Root, "stubs", "Servers", "www"), Path.Combine(Temp(), "servers-state.json"));
-            WebProxy proxy = new WebProxy(servers.Urls.First());
+            Servers = GameServers.Start(0, Path.Combine(Root, "stubs", "Servers", "www"), Path.Combine(Temp(), "servers-state.json"));
+            WebProxy proxy = new WebProxy(Servers.App.Urls.First());
             HttpClient.DefaultProxy = proxy;
             WebRequest.DefaultWebProxy = proxy;
         }
@@ -44,16 +43,27 @@ public class GameRun
         Engine.Output = Add;
         GameServers.Log = Add;
         Engine.Reset(DataPath, PersistentPath, Path.Combine(Root, "stubs", "device.txt"));
+        // Each run's phone is another, but for a run with the saved files of an earlier one.
+        Phone.Device.Set("androidId", GameServer.Md5Hex(PersistentPath).Substring(0, 16));
         if (startup) StartupScene.Load();
     }
 
     public bool Until(Func<bool> condition, double seconds = 20) { return Engine.RunUntil(condition, seconds); }
+
+    /// <summary>Ends the app (its PlayerPrefs are saved), as before a later run with its saved files.</summary>
+    public void Quit()
+    {
+        Application.Quit();
+        Assert.True(Until(() => Engine.HasQuit));
+    }
 
     void Add(string line) { lock (lines) lines.Add(line); }
 
     public int Count(string text) { lock (lines) return lines.Count(l => l.Contains(text)); }
 
     public bool Logged(string text) { return Count(text) > 0; }
+
+    public string[] Lines() { lock (lines) return lines.ToArray(); }
 
     public bool Launched { get { return Logged("[engine] instantiate Game"); } }
 

@@ -22,6 +22,7 @@ public class LauncherTests
     {
         GameRun first = new GameRun();
         Assert.True(first.Until(() => first.Launched));
+        first.Quit();
 
         GameRun run = new GameRun(persistent: first.PersistentPath);
         Assert.True(run.Until(() => run.Launched));

@@ -60,6 +60,7 @@ public class UpdateTests
     {
         GameRun first = new GameRun();
         Assert.True(first.Until(() => first.Launched));
+        first.Quit();
 
         GameRun run = new GameRun(data: "variants/apk-1.0.2", persistent: first.PersistentPath);
 

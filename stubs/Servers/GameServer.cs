@@ -42,6 +42,7 @@ public class GameServer
 
     JsonObject LoginGate(JsonNode data)
     {
+        if (!string.IsNullOrEmpty(state.GateClosed)) return Refused(0, state.GateClosed);
         string seid = Text(data, "seid");
         if (seid.Length == 0) return Refused(-1, "no session id");
         if (!state.Lids.ContainsKey(seid))
@@ -69,9 +70,23 @@ public class GameServer
         return new JsonObject { ["state"] = first, ["aid"] = state.Accounts[lid], ["svrtime"] = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), ["redeemenabled"] = 1 };
     }
 
+    /// <summary>
+    /// The player of the account id, or, while the client has none, of its login id (an account is
+    /// made for a login id the server has not seen: the client logs in to the game server).
+    /// </summary>
     JsonObject PlayerInfo(JsonNode data, JsonNode scope)
     {
         long aid = data != null && data["aid"] != null ? (long)data["aid"] : -1;
+        string uid = Text(data, "uid");
+        if (!state.Accounts.ContainsValue(aid) && uid.Length > 0)
+        {
+            if (!state.Accounts.ContainsKey(uid))
+            {
+                state.Accounts[uid] = state.NewId();
+                state.Save();
+            }
+            aid = state.Accounts[uid];
+        }
         if (!state.Accounts.ContainsValue(aid)) return Refused(-1, "Unknown account " + aid);
         return new JsonObject
         {

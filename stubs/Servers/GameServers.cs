@@ -1,7 +1,9 @@
 // Stand-in for the game's servers, behind one HTTP port that the player and the tests use as
 // their proxy, so the hosts the code names keep their names. By host and path:
-// any GET of a file under www/<host>/... is the update server (ranges too); any other POST is
-// the gate or game server (GameServer). Accounts are kept in the state file (--state).
+// sso.example is the sign-in server (SsoServer); any GET of a file under www/<host>/... is the
+// update server (ranges too); any other POST to a host the game names is the gate or game server
+// (GameServer). Another host is not served: as a proxy does for a server that is down, the answer
+// is 502. Accounts are kept in the state file (--state).
 using System.Net;
 using System.Text.Json.Nodes;
 using Microsoft.AspNetCore.Builder;
@@ -15,17 +17,25 @@ public class GameServers
     /// <summary>Where each request is told (the console; the tests read it).</summary>
     public static Action<string> Log = Console.WriteLine;
 
+    static readonly string[] GameHosts = { "gate.example", "game.example" };
+
     readonly string www;
     readonly GameServer game;
+    readonly SsoServer sso;
+
+    public ServerState State { get; private set; }
+    public WebApplication App { get; private set; }
 
     GameServers(string www, ServerState state)
     {
         this.www = Path.GetFullPath(www);
+        State = state;
         game = new GameServer(state);
+        sso = new SsoServer(state);
     }
 
-    /// <summary>Starts listening on 127.0.0.1 (port 0: a free one); the url it answers on is in app.Urls.</summary>
-    public static WebApplication Start(int port, string www, string stateFile)
+    /// <summary>Starts listening on 127.0.0.1 (port 0: a free one); the url it answers on is in App.Urls.</summary>
+    public static GameServers Start(int port, string www, string stateFile)
     {
         GameServers servers = new GameServers(www, ServerState.Load(stateFile));
         WebApplicationBuilder builder = WebApplication.CreateSlimBuilder();
@@ -34,7 +44,8 @@ public class GameServers
         WebApplication app = builder.Build();
         app.Run(servers.Handle);
         app.StartAsync().Wait();
-        return app;
+        servers.App = app;
+        return servers;
     }
 
     async Task Handle(HttpContext ctx)
@@ -42,6 +53,16 @@ public class GameServers
         HttpRequest req = ctx.Request;
         string range = req.Headers.Range.Count > 0 ? " Range: " + req.Headers.Range : "";
         Log("[servers] " + req.Method + " " + req.Host + req.Path + req.QueryString + range);
+        if (req.Host.Host == "sso.example")
+        {
+            Dictionary<string, string> form = new Dictionary<string, string>();
+            foreach (KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues> pair in req.Query) form[pair.Key] = pair.Value.ToString();
+            if (req.HasFormContentType) foreach (KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues> pair in await req.ReadFormAsync()) form[pair.Key] = pair.Value.ToString();
+            JsonObject answer = sso.Answer(req.Path.Value, form);
+            Log("[servers]   -> " + answer.ToJsonString());
+            await ctx.Response.WriteAsync(answer.ToJsonString());
+            return;
+        }
         if (HttpMethods.IsGet(req.Method))
         {
             string root = Path.Combine(www, req.Host.Host);
@@ -52,7 +73,7 @@ public class GameServers
                 return;
             }
         }
-        else
+        else if (GameHosts.Contains(req.Host.Host))
         {
             JsonNode request = JsonNode.Parse(await new StreamReader(req.Body).ReadToEndAsync());
             int cmd = (int)request["cmd"];
@@ -61,21 +82,28 @@ public class GameServers
             await ctx.Response.WriteAsync(new JsonObject { ["cmd"] = cmd, ["data"] = answer }.ToJsonString());
             return;
         }
+        else
+        {
+            ctx.Response.StatusCode = 502;
+            return;
+        }
         ctx.Response.StatusCode = 404;
     }
 
     public static void Main(string[] args)
     {
         int port = 8787;
-        string www = "stubs/Servers/www", state = Path.Combine(Path.GetTempPath(), "game-servers-state.json");
+        string www = "stubs/Servers/www", state = Path.Combine(Path.GetTempPath(), "game-servers-state.json"), gateClosed = null;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             if (args[i] == "--port") port = int.Parse(args[i + 1]);
             else if (args[i] == "--www") www = args[i + 1];
             else if (args[i] == "--state") state = args[i + 1];
+            else if (args[i] == "--gate-closed") gateClosed = args[i + 1];
         }
-        WebApplication app = Start(port, www, state);
-        Console.WriteLine("[servers] listening on " + string.Join(", ", app.Urls));
-        app.WaitForShutdown();
+        GameServers servers = Start(port, www, state);
+        servers.State.GateClosed = gateClosed;
+        Console.WriteLine("[servers] listening on " + string.Join(", ", servers.App.Urls) + ", state in " + state);
+        servers.App.WaitForShutdown();
     }
 }

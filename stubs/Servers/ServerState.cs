@@ -1,6 +1,7 @@
 // Part of the game servers' stand-in: what the gate, the game server and the sign-in server keep,
 // saved as JSON in the state file after each change, so that a later run finds its accounts.
 using System.Text.Json;
+using System.Text.Json.Serialization;
 
 public class ServerState
 {
@@ -14,6 +15,15 @@ public class ServerState
 
     /// <summary>The channel user ids given for each channel token.</summary>
     public Dictionary<string, long> TokenUsers { get; set; } = new Dictionary<string, long>();
+
+    /// <summary>The sign-in server's accounts by id, its ticket-granting tickets and its open login tickets.</summary>
+    public Dictionary<string, SsoAccount> SsoAccounts { get; set; } = new Dictionary<string, SsoAccount>();
+    public Dictionary<string, string> Tgts { get; set; } = new Dictionary<string, string>();
+    public Dictionary<string, string> Tickets { get; set; } = new Dictionary<string, string>();
+
+    /// <summary>When set (--gate-closed MSG, not saved), the gate is closed and answers each login with this message.</summary>
+    [JsonIgnore]
+    public string GateClosed { get; set; }
 
     public long NextId { get; set; } = 10001;
 

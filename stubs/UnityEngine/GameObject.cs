@@ -113,9 +113,12 @@ namespace UnityEngine
             if (!answered) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
 
+        string path { get { return transform.parent == null ? name : transform.parent.gameObject.path + "/" + name; } }
+
+        /// <summary>An active object by name, or by the end of its path ("Parent/Child").</summary>
         public static GameObject Find(string name)
         {
-            return Engine.objects.Find(go => !go.destroyed && go.name == name && go.activeInHierarchy);
+            return Engine.objects.Find(go => !go.destroyed && go.activeInHierarchy && (go.name == name || name.Contains("/") && ("/" + go.path).EndsWith("/" + name.TrimStart('/'))));
         }
     }
 }
