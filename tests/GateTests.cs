@@ -159,13 +159,18 @@ public class GateTests
     [Fact]
     public void ARefusedSignInShowsItsMessage()
     {
-        GameRun run = new GameRun();
-        Phone.Device.Set("mac", "");
-        Phone.Device.Set("imei", "");
-        Phone.Device.Set("androidId", "");
+        GameRun.Servers.State.SignInClosed = "The sign-in is closed for maintenance.";
+        try
+        {
+            GameRun run = new GameRun();
 
-        Assert.True(run.Until(() => Shown("TipBoxOk")));
-        Assert.Equal("This phone sends no device id: it can't sign in.", Tip());
-        Assert.False(run.Logged("cmd -1001"));
+            Assert.True(run.Until(() => Shown("TipBoxOk")));
+            Assert.Equal("The sign-in is closed for maintenance.", Tip());
+            Assert.False(run.Logged("cmd -1001"));
+        }
+        finally
+        {
+            GameRun.Servers.State.SignInClosed = null;
+        }
     }
 }

@@ -93,16 +93,18 @@ public class GameServers
     public static void Main(string[] args)
     {
         int port = 8787;
-        string www = "stubs/Servers/www", state = Path.Combine(Path.GetTempPath(), "game-servers-state.json"), gateClosed = null;
+        string www = "stubs/Servers/www", state = Path.Combine(Path.GetTempPath(), "game-servers-state.json"), gateClosed = null, signInClosed = null;
         for (int i = 0; i + 1 < args.Length; i += 2)
         {
             if (args[i] == "--port") port = int.Parse(args[i + 1]);
             else if (args[i] == "--www") www = args[i + 1];
             else if (args[i] == "--state") state = args[i + 1];
             else if (args[i] == "--gate-closed") gateClosed = args[i + 1];
+            else if (args[i] == "--sign-in-closed") signInClosed = args[i + 1];
         }
         GameServers servers = Start(port, www, state);
         servers.State.GateClosed = gateClosed;
+        servers.State.SignInClosed = signInClosed;
         Console.WriteLine("[servers] listening on " + string.Join(", ", servers.App.Urls) + ", state in " + state);
         servers.App.WaitForShutdown();
     }

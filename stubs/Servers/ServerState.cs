@@ -25,6 +25,10 @@ public class ServerState
     [JsonIgnore]
     public string GateClosed { get; set; }
 
+    /// <summary>When set (--sign-in-closed MSG, not saved), the sign-in server refuses each request with this message.</summary>
+    [JsonIgnore]
+    public string SignInClosed { get; set; }
+
     public long NextId { get; set; } = 10001;
 
     string file;

@@ -36,6 +36,7 @@ public class SsoServer
         lock (state)
         {
             string page = path.Split(';')[0];
+            if (!string.IsNullOrEmpty(state.SignInClosed)) return Refused("service.closed", state.SignInClosed);
             if (page.EndsWith("/mlogin")) return form.GetValueOrDefault("_eventId") == "loginSubmit" ? CheckTicket(form) : Login(form);
             if (page.EndsWith("/service/registerAccount")) return Register(form);
             if (page.EndsWith("/service/updatePassword")) return UpdatePassword(form);
@@ -89,7 +90,6 @@ public class SsoServer
     JsonObject Login(Dictionary<string, string> form)
     {
         string device = Device(form);
-        if (device.Length == 0) return Refused("device.unknown", "This phone sends no device id: it can't sign in.");
         string tgt = form.GetValueOrDefault("WTGT", "");
         if (state.Tgts.TryGetValue(tgt, out string signedIn)) return SignedIn(Account(signedIn), tgt);
         SsoAccount known = Account(Wisdes.Decrypt(form.GetValueOrDefault("WID"))) ?? state.SsoAccounts.Values.FirstOrDefault(a => a.Device == device && a.Email.Length == 0);
@@ -100,7 +100,7 @@ public class SsoServer
         return About(known, new JsonObject { ["resultType"] = "0", ["sessionId"] = Issue("S"), ["loginTicket"] = ticket, ["flowExecutionKey"] = "e1s1", ["loginType"] = loginType });
     }
 
-    /// <summary>Login type 0 signs in the phone's guest, 1 an e-mail account by its password.</summary>
+    /// <summary>Login type 0 signs in the phone's guest, 1 and 2 (switching) an e-mail account by its password.</summary>
     JsonObject CheckTicket(Dictionary<string, string> form)
     {
         string ticket = form.GetValueOrDefault("l_t", "");
@@ -112,7 +112,7 @@ public class SsoServer
             return new JsonObject { ["resultType"] = "-2", ["code"] = "ticket.expired", ["message"] = "Your sign-in has expired: log in with your e-mail again.", ["loginTicket"] = fresh, ["flowExecutionKey"] = "e1s1" };
         }
         SsoAccount account;
-        if (form.GetValueOrDefault("login_type") == "1")
+        if (form.GetValueOrDefault("login_type") == "1" || form.GetValueOrDefault("login_type") == "2")
         {
             account = ByEmail(Wisdes.Decrypt(form.GetValueOrDefault("sign_id")));
             if (account == null || account.Password != Wisdes.Decrypt(form.GetValueOrDefault("password")))

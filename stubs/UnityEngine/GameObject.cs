@@ -98,17 +98,29 @@ namespace UnityEngine
             SetActive(state);
         }
 
-        /// <summary>Calls the method of that name, private ones too, on every script of the object.</summary>
+        static readonly Type[] fromText = { typeof(bool), typeof(int), typeof(long), typeof(float) };
+
+        /// <summary>
+        /// Calls the method of that name, private ones too, on every script of the object. A text
+        /// also reaches a method that takes a bool or a number, converted.
+        /// </summary>
         public void SendMessage(string methodName, object value = null)
         {
             bool answered = false;
             Type[] args = new[] { value == null ? typeof(string) : value.GetType() };
             foreach (Component c in components.ToArray())
             {
-                System.Reflection.MethodInfo m = Messages.Find(c.GetType(), methodName, args) ?? Messages.Find(c.GetType(), methodName, Type.EmptyTypes);
+                object arg = value;
+                System.Reflection.MethodInfo m = Messages.Find(c.GetType(), methodName, args);
+                for (int i = 0; m == null && value is string && i < fromText.Length; i++)
+                {
+                    m = Messages.Find(c.GetType(), methodName, new[] { fromText[i] });
+                    if (m != null) arg = Convert.ChangeType(value, fromText[i], System.Globalization.CultureInfo.InvariantCulture);
+                }
+                m = m ?? Messages.Find(c.GetType(), methodName, Type.EmptyTypes);
                 if (m == null) continue;
                 answered = true;
-                Messages.Invoke(c, m, m.GetParameters().Length == 0 ? null : new[] { value });
+                Messages.Invoke(c, m, m.GetParameters().Length == 0 ? null : new[] { arg });
             }
             if (!answered) Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
