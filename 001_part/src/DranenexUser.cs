@@ -235,7 +235,7 @@ public class DranenexUser {
 
     public static bool VerifyPasswold(string pwd) {
         System.Text.RegularExpressions.RegexOptions options = ((System.Text.RegularExpressions.RegexOptions.IgnorePatternWhitespace | System.Text.RegularExpressions.RegexOptions.IgnoreCase) | System.Text.RegularExpressions.RegexOptions.Multiline);
-        string myPattern = @"^[\@A-Za-z0-9\!\#\$\%\^\&\*\.\~\_]{6,18}$";  //密码验证6-18位
+        string myPattern = @"^[\@A-Za-z0-9\!\#\$\%\^\&\*\.\~_]{6,18}$";  //密码验证6-18位
         System.Text.RegularExpressions.Regex RegObj = new System.Text.RegularExpressions.Regex(myPattern, options);
         if (RegObj.IsMatch(pwd)) {
             return true;
