@@ -38,7 +38,7 @@ public static class Program
                 case "--device": device = value; i++; break;
                 case "--scene": scene = value; i++; break;
                 default:
-                    Console.Error.WriteLine("usage: player [--data DIR] [--persistent DIR] [--device FILE] [--scene errors]");
+                    Console.Error.WriteLine("usage: player [--data DIR] [--persistent DIR] [--device FILE] [--scene errors|accounts|huawei]");
                     return 2;
             }
         }
@@ -47,7 +47,7 @@ public static class Program
         Engine.Reset(data, persistent, device);
         Console.WriteLine("[player] data " + Application.dataPath + ", saved files " + Application.persistentDataPath);
         StartupScene.Load();
-        if (scene != null && !StartupScene.Add(scene))
+        if (scene != null && scene != "accounts" && !StartupScene.Add(scene))
         {
             Console.Error.WriteLine("[player] no scene " + scene);
             return 2;
@@ -67,6 +67,13 @@ public static class Program
         string screen = "", clipboard = GUIUtility.systemCopyBuffer, waiting = null;
         while (!Engine.HasQuit)
         {
+            // The city's scene, with the account screens, loads once the player is signed in and in the game.
+            WSAccMgr accMgr = UnityEngine.Object.FindObjectOfType<WSAccMgr>();
+            if (scene == "accounts" && accMgr.dranenexUser != null && accMgr.dranenexUser._WST != "" && GameObject.Find("LevelLoadPanel") == null)
+            {
+                StartupScene.Add(scene);
+                scene = null;
+            }
             // A command for a button or object not shown yet waits for it; later lines wait behind it.
             string command;
             if (waiting == null && Engine.PendingPress == null && input.TryDequeue(out command) && command.Trim().Length > 0)
@@ -87,10 +94,11 @@ public static class Program
                 clipboard = GUIUtility.systemCopyBuffer;
                 Engine.Output("--- clipboard ---\n" + clipboard + "-----------------");
             }
-            if (inputEnded && input.IsEmpty && (DateTime.Now - lastOutput).TotalSeconds > 3)
+            if (inputEnded && (DateTime.Now - lastOutput).TotalSeconds > 3)
             {
                 if (Engine.PendingPress != null) Console.WriteLine("[player] no button \"" + Engine.PendingPress + "\" was shown");
                 if (waiting != null) Console.WriteLine("[player] not done, nothing to do it on: " + waiting);
+                if (!input.IsEmpty) Console.WriteLine("[player] " + input.Count + " more input lines not read");
                 break;
             }
             Thread.Sleep(15);
@@ -114,11 +122,11 @@ public static class Program
         return text.ToString();
     }
 
-    /// <summary>A touch on the NGUI object of that name: NGUI sends it OnClick.</summary>
+    /// <summary>A touch on the NGUI object of that name: in the next frame NGUI sends it OnClick.</summary>
     public static bool Click(string name)
     {
         GameObject go = GameObject.Find(name);
-        if (go != null) go.SendMessage("OnClick");
+        if (go != null) Engine.Click(go);
         return go != null;
     }
 

@@ -18,15 +18,7 @@ public static class StartupScene
         // A scene's objects wake once they are put together, in the scene's order.
         new GameObject("WSAccMgr").AddComponent<WSAccMgr>();
 
-        GameObject panel = Child(new GameObject("UI Root"), "WSAccountPanel");
-        panel.SetActive(false);
-        WSAccountPanel accountPanel = panel.AddComponent<WSAccountPanel>();
-        accountPanel.loginUI = Screen<WSLoginUI>(panel, "LoginUI");
-        accountPanel.registerUI = Screen<WSRegisterUI>(panel, "RegisterUI");
-        accountPanel.modifyPwdUI = Screen<WSModifyPwdUI>(panel, "ModifyPwdUI");
-        accountPanel.switchAccUI = Screen<WSSwitchAccUI>(panel, "SwitchAccUI");
-        accountPanel.tempAccTipUI = Screen<WSTempAccTipUI>(panel, "TempAccTipUI");
-        panel.SetActive(true);
+        AccountPanel(Child(new GameObject("UI Root"), "WSAccountPanel"));
 
         GameObject update = new GameObject("UpdateManager");
         update.SetActive(false);
@@ -41,6 +33,19 @@ public static class StartupScene
         launcher.SetActive(true);
     }
 
+    /// <summary>The account panel with its five screens.</summary>
+    static void AccountPanel(GameObject panel)
+    {
+        panel.SetActive(false);
+        WSAccountPanel accountPanel = panel.AddComponent<WSAccountPanel>();
+        accountPanel.loginUI = Screen<WSLoginUI>(panel, "LoginUI");
+        accountPanel.registerUI = Screen<WSRegisterUI>(panel, "RegisterUI");
+        accountPanel.modifyPwdUI = Screen<WSModifyPwdUI>(panel, "ModifyPwdUI");
+        accountPanel.switchAccUI = Screen<WSSwitchAccUI>(panel, "SwitchAccUI");
+        accountPanel.tempAccTipUI = Screen<WSTempAccTipUI>(panel, "TempAccTipUI");
+        panel.SetActive(true);
+    }
+
     static GameObject Child(GameObject parent, string name)
     {
         GameObject go = new GameObject(name);
@@ -49,36 +54,71 @@ public static class StartupScene
     }
 
     /// <summary>
-    /// An NGUI screen as its prefab holds it, hidden: a child object for each public field of its
-    /// script, wired to it: a label, a toggle, or a button (with a label for its caption).
+    /// An NGUI screen as its prefab holds it, hidden unless shown: a child object for each public
+    /// field of its script, wired to it: a label, a toggle, a table, a scroll view, or a button
+    /// (with a label for its caption).
     /// </summary>
-    public static T Screen<T>(GameObject parent, string name) where T : MonoBehaviour
+    public static T Screen<T>(GameObject parent, string name, bool shown = false) where T : MonoBehaviour
     {
         GameObject go = Child(parent, name);
         go.SetActive(false);
         T screen = go.AddComponent<T>();
         foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
         {
-            if (field.FieldType == typeof(UILabel)) field.SetValue(screen, Child(go, field.Name).AddComponent<UILabel>());
-            else if (field.FieldType == typeof(UIToggle)) field.SetValue(screen, Child(go, field.Name).AddComponent<UIToggle>());
-            else if (field.FieldType == typeof(GameObject))
+            if (field.FieldType == typeof(GameObject) || field.FieldType == typeof(UIButton))
             {
                 GameObject button = Child(go, field.Name);
-                button.AddComponent<UIButton>();
                 button.AddComponent<UILabel>();
-                field.SetValue(screen, button);
+                UIButton component = button.AddComponent<UIButton>();
+                field.SetValue(screen, field.FieldType == typeof(UIButton) ? (object)component : button);
+            }
+            else if (typeof(MonoBehaviour).IsAssignableFrom(field.FieldType) && field.FieldType.Assembly == typeof(UILabel).Assembly)
+            {
+                field.SetValue(screen, Child(go, field.Name).AddComponent(field.FieldType));
             }
         }
+        go.SetActive(shown);
         return screen;
     }
 
-    /// <summary>Adds another scene's objects: "errors" is the on-screen log viewer (ErrorDisplay).</summary>
+    /// <summary>
+    /// Adds another scene's objects: "errors" is the on-screen log viewer (ErrorDisplay);
+    /// "accounts" the city's account panel and the account screens that the city's settings (not
+    /// here) open, shown, with the objects they look up; "huawei" the HuaWei channel's account
+    /// panel, whose account check runs as it starts.
+    /// </summary>
     public static bool Add(string scene)
     {
         switch (scene)
         {
             case "errors":
                 new GameObject("ErrorDisplay").AddComponent<ErrorDisplay>();
+                return true;
+            case "accounts":
+                new GameObject("SendBindEmail").AddComponent<SendBindEmail>();
+                new GameObject("QUASANIAManager").AddComponent<QUASANIAManager>();
+                GameObject city = new GameObject("City");
+                AccountPanel(Child(city, "CityAccountPanel"));
+                Screen<WSAccInfoUI>(city, "AccInfoUI", true);
+                Screen<CityInfo91ItemCtrl>(city, "CityInfo91Item", true);
+                Screen<CityInfoQUASANIAItemCtrl>(city, "CityInfoQUASANIAItem", true);
+                UserAgreementPanelCtrl agreement = Screen<UserAgreementPanelCtrl>(city, "UserAgreementPanel", true);
+                Object.DestroyImmediate(agreement.content);
+                agreement.content = Child(city, "AgreementContent");
+                agreement.content.AddComponent<UserAgreementContent>();
+
+                return true;
+            case "huawei":
+                new GameObject("AndroidHuaWeiPlugin").AddComponent<AndroidHuaWeiPlugin>();
+                GameObject huawei = new GameObject("HuaWeiPanel");
+                huawei.SetActive(false);
+                WSForHuaWeiPannel huaweiPanel = huawei.AddComponent<WSForHuaWeiPannel>();
+                huaweiPanel.loginUI = Screen<WSForHuaWei>(huawei, "LoginUI");
+                huaweiPanel.registerUI = Screen<WSRegisterUI>(huawei, "RegisterUI");
+                huaweiPanel.modifyPwdUI = Screen<WSModifyPwdUI>(huawei, "ModifyPwdUI");
+                huaweiPanel.switchAccUI = Screen<WSSwitchAccUI>(huawei, "SwitchAccUI");
+                huaweiPanel.tempAccTipUI = Screen<WSTempAccTipUI>(huawei, "TempAccTipUI");
+                huawei.SetActive(true);
                 return true;
         }
         return false;

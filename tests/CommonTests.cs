@@ -33,6 +33,7 @@ public class CommonTests
 
         Assert.Equal("Gate closed", GameObject.Find("TipBoxMessage").GetComponent<UILabel>().text);
         Assert.True(Program.Click("TipBoxOk"));
+        Engine.Frame();
         Assert.Equal(new object[] { sender, args }, called);
         Assert.Null(GameObject.Find("TipBoxOk"));
     }
@@ -55,8 +56,10 @@ public class CommonTests
 
         Assert.Equal("Later", GameObject.Find("ConfirmBoxBtn2").GetComponent<UILabel>().text);
         Assert.True(Program.Click("ConfirmBoxBtn1"));
+        Engine.Frame();
         Assert.NotNull(GameObject.Find("ConfirmBoxBtn1"));
         Assert.True(Program.Click("ConfirmBoxBtn2"));
+        Engine.Frame();
         Assert.Null(GameObject.Find("ConfirmBoxBtn2"));
         Assert.Equal(new[] { "1 sender texts attr", "2 sender texts attr" }, called);
     }

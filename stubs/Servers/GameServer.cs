@@ -32,7 +32,7 @@ public class GameServer
                 case 105: return LoginGate(data);
                 case 100: return LoginAccount(data);
                 case 102: return PlayerInfo(data, scope);
-                case 106: return new JsonObject { ["state"] = 1, ["date"] = new JsonObject { ["subject"] = "User agreement", ["content"] = "1. Play fair.\n2. Keep your account to yourself.\n3. Purchases are final." } };
+                case 106: return Agreement(scope);
                 case 1099: return Token(data);
                 case 3301: return BindEmail(data, scope);
             }
@@ -93,6 +93,12 @@ public class GameServer
             ["state"] = 1, ["aid"] = aid, ["name"] = "Commander" + aid, ["citylevel"] = 3, ["cityid"] = aid * 10 + 1,
             ["serverid"] = 1, ["servername"] = "Server 1", ["vip"] = 0, ["gold"] = 500, ["diamond"] = 20
         };
+    }
+
+    JsonObject Agreement(JsonNode scope)
+    {
+        if (!state.Accounts.ContainsKey(Text(scope, "req_auth_key"))) return Refused(-1, "Sign in to read the user agreement.");
+        return new JsonObject { ["state"] = 1, ["date"] = new JsonObject { ["subject"] = "User agreement", ["content"] = "1. Play fair.\n2. Keep your account to yourself.\n3. Purchases are final." } };
     }
 
     JsonObject Token(JsonNode data)

@@ -54,9 +54,12 @@ public class SsoServer
 
     SsoAccount ByEmail(string email) { return state.SsoAccounts.Values.FirstOrDefault(a => a.Email.Length > 0 && string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase)); }
 
+    /// <summary>The account the phone signed in first: its guest, or the e-mail account the guest became.</summary>
+    SsoAccount OfPhone(string device) { return state.SsoAccounts.Values.FirstOrDefault(a => a.Device == device); }
+
     SsoAccount Guest(string device)
     {
-        SsoAccount guest = state.SsoAccounts.Values.FirstOrDefault(a => a.Device == device && a.Email.Length == 0);
+        SsoAccount guest = OfPhone(device);
         if (guest == null)
         {
             string id = state.NewId().ToString();
@@ -86,13 +89,16 @@ public class SsoServer
         });
     }
 
-    /// <summary>A valid WTGT signs in at once; else a login ticket comes back, with the account the phone knows.</summary>
+    /// <summary>
+    /// A valid WTGT signs in at once, but for login type 2 (another account); else a login ticket
+    /// comes back, with the account the phone knows.
+    /// </summary>
     JsonObject Login(Dictionary<string, string> form)
     {
         string device = Device(form);
         string tgt = form.GetValueOrDefault("WTGT", "");
-        if (state.Tgts.TryGetValue(tgt, out string signedIn)) return SignedIn(Account(signedIn), tgt);
-        SsoAccount known = Account(Wisdes.Decrypt(form.GetValueOrDefault("WID"))) ?? state.SsoAccounts.Values.FirstOrDefault(a => a.Device == device && a.Email.Length == 0);
+        if (form.GetValueOrDefault("login_type") != "2" && state.Tgts.TryGetValue(tgt, out string signedIn)) return SignedIn(Account(signedIn), tgt);
+        SsoAccount known = Account(Wisdes.Decrypt(form.GetValueOrDefault("WID"))) ?? OfPhone(device);
         string ticket = Issue("LT");
         state.Tickets[ticket] = device;
         state.Save();
@@ -100,11 +106,14 @@ public class SsoServer
         return About(known, new JsonObject { ["resultType"] = "0", ["sessionId"] = Issue("S"), ["loginTicket"] = ticket, ["flowExecutionKey"] = "e1s1", ["loginType"] = loginType });
     }
 
-    /// <summary>Login type 0 signs in the phone's guest, 1 and 2 (switching) an e-mail account by its password.</summary>
+    /// <summary>
+    /// Login type 0 signs in the phone's guest, 1 and 2 (switching) an e-mail account by its
+    /// password. A login ticket serves one sign-in.
+    /// </summary>
     JsonObject CheckTicket(Dictionary<string, string> form)
     {
         string ticket = form.GetValueOrDefault("l_t", "");
-        if (!state.Tickets.Remove(ticket))
+        if (!state.Tickets.ContainsKey(ticket))
         {
             string fresh = Issue("LT");
             state.Tickets[fresh] = Device(form);
@@ -115,15 +124,11 @@ public class SsoServer
         if (form.GetValueOrDefault("login_type") == "1" || form.GetValueOrDefault("login_type") == "2")
         {
             account = ByEmail(Wisdes.Decrypt(form.GetValueOrDefault("sign_id")));
-            if (account == null || account.Password != Wisdes.Decrypt(form.GetValueOrDefault("password")))
-            {
-                state.Save();
-                return Refused("password.wrong", "Wrong e-mail or password.");
-            }
+            if (account == null || account.Password != Wisdes.Decrypt(form.GetValueOrDefault("password"))) return Refused("password.wrong", "Wrong e-mail or password.");
         }
         else
         {
-            SsoAccount known = Account(Wisdes.Decrypt(form.GetValueOrDefault("WID")));
+            SsoAccount known = Account(Wisdes.Decrypt(form.GetValueOrDefault("WID"))) ?? OfPhone(Device(form));
             if (known != null && known.Email.Length > 0)
             {
                 string fresh = Issue("LT");
@@ -133,6 +138,7 @@ public class SsoServer
             }
             account = known ?? Guest(Device(form));
         }
+        state.Tickets.Remove(ticket);
         string tgt = Issue("TGT");
         state.Tgts[tgt] = account.Id;
         state.Save();

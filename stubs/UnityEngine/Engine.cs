@@ -34,6 +34,7 @@ namespace UnityEngine
             behaviours.Clear();
             toDestroy.Clear();
             Coroutine.running.Clear();
+            touched.Clear();
             Action pending;
             while (nextFrame.TryDequeue(out pending)) { }
             quitRequested = HasQuit = false;
@@ -55,6 +56,11 @@ namespace UnityEngine
         public static void Press(string caption) { GUI.pendingPress = caption; }
 
         public static string PendingPress { get { return GUI.pendingPress; } }
+
+        static readonly List<GameObject> touched = new List<GameObject>();
+
+        /// <summary>A touch on the object: in the next frame, after the new scripts have started, it gets OnClick (as NGUI sends it).</summary>
+        public static void Click(GameObject go) { touched.Add(go); }
 
         public static void KeyDown(KeyCode key) { Input.down.Add(key); }
 
@@ -99,6 +105,9 @@ namespace UnityEngine
                 b.started = true;
                 Messages.Send(b, "Start");
             }
+            foreach (GameObject go in touched.ToArray())
+                if (go.activeInHierarchy) go.SendMessage("OnClick");
+            touched.Clear();
             SendAll("Update", true);
             Coroutine.Tick();
             SendAll("LateUpdate", true);
