@@ -14,5 +14,6 @@ for _ in $(seq 100); do
   (exec 3<>"/dev/tcp/127.0.0.1/$PORT") 2>/dev/null && break
   sleep 0.1
 done
-http_proxy="http://127.0.0.1:$PORT" HTTP_PROXY="http://127.0.0.1:$PORT" no_proxy= NO_PROXY= \
+proxy="http://127.0.0.1:$PORT"
+http_proxy=$proxy HTTP_PROXY=$proxy https_proxy=$proxy HTTPS_PROXY=$proxy no_proxy= NO_PROXY= \
   dotnet run --no-build --project player -- "$@"

@@ -38,7 +38,7 @@ public static class Program
                 case "--device": device = value; i++; break;
                 case "--scene": scene = value; i++; break;
                 default:
-                    Console.Error.WriteLine("usage: player [--data DIR] [--persistent DIR] [--device FILE] [--scene errors|accounts|huawei]");
+                    Console.Error.WriteLine("usage: player [--data DIR] [--persistent DIR] [--device FILE] [--scene errors|accounts|huawei|pay]");
                     return 2;
             }
         }
@@ -47,7 +47,8 @@ public static class Program
         Engine.Reset(data, persistent, device);
         Console.WriteLine("[player] data " + Application.dataPath + ", saved files " + Application.persistentDataPath);
         StartupScene.Load();
-        if (scene != null && scene != "accounts" && !StartupScene.Add(scene))
+        bool city = scene == "accounts" || scene == "pay";
+        if (scene != null && !city && !StartupScene.Add(scene))
         {
             Console.Error.WriteLine("[player] no scene " + scene);
             return 2;
@@ -67,10 +68,11 @@ public static class Program
         string screen = "", clipboard = GUIUtility.systemCopyBuffer, waiting = null;
         while (!Engine.HasQuit)
         {
-            // The city's scene, with the account screens, loads once the player is signed in and in the game.
+            // A scene of the city's loads once the player is signed in and in the game.
             WSAccMgr accMgr = UnityEngine.Object.FindObjectOfType<WSAccMgr>();
-            if (scene == "accounts" && accMgr.dranenexUser != null && accMgr.dranenexUser._WST != "" && GameObject.Find("LevelLoadPanel") == null)
+            if (city && accMgr.dranenexUser != null && accMgr.dranenexUser._WST != "" && GameObject.Find("LevelLoadPanel") == null)
             {
+                city = false;
                 StartupScene.Add(scene);
                 scene = null;
             }

@@ -85,7 +85,8 @@ public static class StartupScene
     /// Adds another scene's objects: "errors" is the on-screen log viewer (ErrorDisplay);
     /// "accounts" the city's account panel and the account screens that the city's settings (not
     /// here) open, shown, with the objects they look up; "huawei" the HuaWei channel's account
-    /// panel, whose account check runs as it starts.
+    /// panel, whose account check runs as it starts; "pay" the payment panels, the payment, channel
+    /// SDK, attribution and ad objects, and the example's buttons that call them.
     /// </summary>
     public static bool Add(string scene)
     {
@@ -107,6 +108,21 @@ public static class StartupScene
                 agreement.content = Child(city, "AgreementContent");
                 agreement.content.AddComponent<UserAgreementContent>();
 
+                return true;
+            case "pay":
+                GameObject payPanels = new GameObject("MIPayPanel");
+                payPanels.SetActive(false);
+                MIPayPanelManager panels = payPanels.AddComponent<MIPayPanelManager>();
+                panels.choosePayWay = Screen<ChoosePayWay>(payPanels, "ChoosePayWay", true);
+                panels.cardPayPanel = Child(payPanels, "CardPayPanel").AddComponent<CardPayPanel>();
+                GameObject prefabs = Child(new GameObject("PayPrefabs"), "Items");
+                prefabs.transform.parent.gameObject.SetActive(false);
+                panels.choosePayWay.itemPrefab = new[] { Screen<PayWayItemCtrl>(prefabs, "CardWay", true), Screen<PayWayItemCtrl>(prefabs, "StoreWay", true) };
+                payPanels.SetActive(true);
+                Screen<PayCardTypeItem>(new GameObject("CardTypes"), "CardTypeItem", true);
+                foreach (string plugin in new[] { "WSPayMgr", "VIVOPlugin", "DangLePlugin", "DuoKuPlugin", "WDJPlugin", "TnkFactoryPlugin", "AdjustManager", "AdLatteManager" })
+                    new GameObject(plugin).AddComponent(typeof(AppLauncher).Assembly.GetType(plugin));
+                new GameObject("PayExample").AddComponent<PayExample>();
                 return true;
             case "huawei":
                 new GameObject("AndroidHuaWeiPlugin").AddComponent<AndroidHuaWeiPlugin>();

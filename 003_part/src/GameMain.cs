@@ -193,6 +193,18 @@ public class GameMain : MonoBehaviour, AbstractGame
 		}
 	}
 
+	/// <summary>
+	/// What the native side sends when the game asks for an attribution event: its token, then
+	/// ":" and the revenue when it has one.
+	/// </summary>
+	public void RequestAdjustAction (string request)
+	{
+		string[] parts = request.Split (':');
+		if (requestAdjustActionCompleteListeners != null) {
+			requestAdjustActionCompleteListeners (parts [0], parts.Length > 1 ? double.Parse (parts [1], System.Globalization.CultureInfo.InvariantCulture) : -1);
+		}
+	}
+
 	public void OnChargeDiamondBuy (int vip, long prid = 0)
 	{
 		Debug.Log ("OnChargeDiamondBuy vip " + vip + " prid " + prid);

@@ -1,6 +1,6 @@
 // Stand-in for the game's servers, behind one HTTP port that the player and the tests use as
 // their proxy, so the hosts the code names keep their names. By host and path:
-// sso.example is the sign-in server (SsoServer); any GET of a file under www/<host>/... is the
+// sso.example is the sign-in server (SsoServer); payment.example the payment server (PaymentServer); any GET of a file under www/<host>/... is the
 // update server (ranges too); any other POST to a host the game names is the gate or game server
 // (GameServer). Another host is not served: as a proxy does for a server that is down, the answer
 // is 502. Accounts are kept in the state file (--state).
@@ -22,6 +22,7 @@ public class GameServers
     readonly string www;
     readonly GameServer game;
     readonly SsoServer sso;
+    readonly PaymentServer payment;
 
     public ServerState State { get; private set; }
     public WebApplication App { get; private set; }
@@ -32,6 +33,7 @@ public class GameServers
         State = state;
         game = new GameServer(state);
         sso = new SsoServer(state);
+        payment = new PaymentServer(state);
     }
 
     /// <summary>Starts listening on 127.0.0.1 (port 0: a free one); the url it answers on is in App.Urls.</summary>
@@ -53,12 +55,12 @@ public class GameServers
         HttpRequest req = ctx.Request;
         string range = req.Headers.Range.Count > 0 ? " Range: " + req.Headers.Range : "";
         Log("[servers] " + req.Method + " " + req.Host + req.Path + req.QueryString + range);
-        if (req.Host.Host == "sso.example")
+        if (req.Host.Host == "sso.example" || req.Host.Host == "payment.example")
         {
             Dictionary<string, string> form = new Dictionary<string, string>();
             foreach (KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues> pair in req.Query) form[pair.Key] = pair.Value.ToString();
             if (req.HasFormContentType) foreach (KeyValuePair<string, Microsoft.Extensions.Primitives.StringValues> pair in await req.ReadFormAsync()) form[pair.Key] = pair.Value.ToString();
-            JsonObject answer = sso.Answer(req.Path.Value, form);
+            JsonObject answer = req.Host.Host == "sso.example" ? sso.Answer(req.Path.Value, form) : payment.Answer(req.Path.Value, form);
             Log("[servers]   -> " + answer.ToJsonString());
             await ctx.Response.WriteAsync(answer.ToJsonString());
             return;

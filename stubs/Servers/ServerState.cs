@@ -29,6 +29,9 @@ public class ServerState
     [JsonIgnore]
     public string SignInClosed { get; set; }
 
+    /// <summary>The payment server's orders by id.</summary>
+    public Dictionary<string, PayOrder> Orders { get; set; } = new Dictionary<string, PayOrder>();
+
     public long NextId { get; set; } = 10001;
 
     string file;

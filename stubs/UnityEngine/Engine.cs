@@ -98,7 +98,17 @@ namespace UnityEngine
             if (HasQuit) return;
             Time.NextFrame();
             Action queued;
-            for (int n = nextFrame.Count; n > 0 && nextFrame.TryDequeue(out queued); n--) queued();
+            for (int n = nextFrame.Count; n > 0 && nextFrame.TryDequeue(out queued); n--)
+            {
+                try
+                {
+                    queued();
+                }
+                catch (Exception e)
+                {
+                    Debug.LogException(e);
+                }
+            }
             foreach (MonoBehaviour b in Live())
             {
                 if (b.started) continue;

@@ -1,0 +1,272 @@
+// Payment, the pay-way chooser, the channel SDK bridges, attribution and ads, with the "pay"
+// scene's objects, against the phone's, the SDKs' and the payment server's stand-ins.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class PayTests
+{
+    static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
+
+    static bool Shown(string name) { return GameObject.Find(name) != null; }
+
+    static GameRun InTheGame(System.Action<string> changeStreamingAssets = null)
+    {
+        GameRun run = new GameRun(changeStreamingAssets);
+        Assert.True(run.Until(() => run.Logged("cmd 100 ") && !Shown("LevelLoadPanel")));
+        Assert.True(StartupScene.Add("pay"));
+        return run;
+    }
+
+    [Fact]
+    public void AnOrderIsRegisteredThenTheStoreAnswersUnpaid()
+    {
+        GameRun run = InTheGame();
+
+        Find<WSPayMgr>().SendWSPayOrder("10003", "1", 499, "gem_pack_1");
+
+        Assert.True(run.Until(() => run.Logged("OnChargeDiamondFailed")));
+        string order = GameRun.Servers.State.Orders.Keys.Last();
+        Assert.True(run.Logged("[iab] purchase gem_pack_1 payload " + order));
+        Assert.True(run.Logged("purchase cancelled msg:"));
+        Assert.Equal("gem_pack_1", GameRun.Servers.State.Orders[order].Item);
+    }
+
+    [Fact]
+    public void APaidPurchaseIsNotRefused()
+    {
+        GameRun run = InTheGame();
+        iabWrapper.AnswerPaidForTests = true;
+        try
+        {
+            Find<WSPayMgr>().SendWSPayOrder("10003", "1", 499, "gem_pack_1");
+
+            Assert.True(run.Until(() => run.Logged("purchaseinfo:")));
+            Assert.False(run.Logged("OnChargeDiamondFailed"));
+        }
+        finally
+        {
+            iabWrapper.AnswerPaidForTests = false;
+        }
+    }
+
+    [Fact]
+    public void ARefusedOrderShowsItsMessage()
+    {
+        GameRun run = InTheGame();
+
+        Find<WSPayMgr>().SendWSPayOrder("10003", "1", 0, "gem_pack_1");
+
+        Assert.True(run.Until(() => Shown("TipBoxOk")));
+        Assert.Equal("The price must be above zero.", GameObject.Find("TipBoxMessage").GetComponent<UILabel>().text);
+        Assert.True(run.Logged("OnChargeDiamondFailed"));
+        Assert.False(run.Logged("[iab] purchase"));
+    }
+
+    [Fact]
+    public void ThePaymentReportGivesItsStateToTheGame()
+    {
+        GameRun run = InTheGame();
+        Find<WSPayMgr>().SendWSPayOrder("10003", "1", 499, "gem_pack_1");
+        Assert.True(run.Until(() => run.Logged("OnChargeDiamondFailed")));
+        string order = GameRun.Servers.State.Orders.Keys.Last();
+        int players = run.Count("cmd 102 ");
+
+        WSPayMgr.SendWSPayNotify("http://payment.example:7799/order/notify?order_id=" + order + "&receipt=r1");
+
+        Assert.True(run.Until(() => run.Logged("OnChargeDiamondBuy vip 1 prid 0")));
+        Assert.True(run.Until(() => run.Count("cmd 102 ") == players + 1));
+        Assert.True(GameRun.Servers.State.Orders[order].Paid);
+    }
+
+    [Fact]
+    public void ThePayWayChooserMovesItsPanelsAndListsAnItemAWay()
+    {
+        GameRun run = InTheGame();
+        Assert.True(run.Until(() => Shown("ChoosePayWay/table/StoreWay(Clone)(Clone)")));
+        MIPayPanelManager panels = MIPayPanelManager.Instance;
+        Transform choose = panels.choosePayWay.transform, card = panels.cardPayPanel.transform;
+
+        panels.ShowCardPayPanel();
+        Assert.Equal((0f, 1200f), (card.localPosition.x, choose.localPosition.x));
+        panels.HideCardPayPanel();
+        Assert.Equal((1200f, 0f), (card.localPosition.x, choose.localPosition.x));
+        panels.ShowChooseWayPanel();
+        Assert.Equal((1200f, 0f), (card.localPosition.x, choose.localPosition.x));
+        Assert.True(Program.Click("ChoosePayWay/backBtn"));
+        Engine.Frame();
+        Assert.Equal(1200f, choose.localPosition.x);
+
+        PayWayItemCtrl[] items = panels.choosePayWay.table.children.Select(t => t.GetComponent<PayWayItemCtrl>()).ToArray();
+        Assert.Equal(new[] { 0, 1 }, items.Select(i => i.payWayType));
+        Assert.Equal(I18NManager.Instance.GetProp("pay.choose.pay.way.title"), GameObject.Find("ChoosePayWay/title").GetComponent<UILabel>().text);
+        Assert.True(Program.Click("CardTypeItem/selectBtn"));
+        Engine.Frame();
+        Assert.True(run.Logged("select btn press:uiToggle_num:uiToggle"));
+    }
+
+    [Fact]
+    public void VivoLogsInPaysUnpaidUpdatesAndLogsOut()
+    {
+        GameRun run = InTheGame();
+        VIVOPlugin vivo = VIVOPlugin.Instance();
+        string uid = null, paid = null;
+        System.Collections.Generic.Dictionary<string, string> update = null;
+        vivo.OnLoginRequestCallback = u => uid = u;
+        vivo.OnPayCallBack = m => paid = m;
+        vivo.OnUpdateBack = r => update = r;
+
+        vivo.Login();
+        Assert.True(run.Until(() => uid != null));
+        vivo.Pay("ORD-1", "4.99", "Gems", "50 gems", "gem", "vivo-1", "sign");
+        Assert.True(run.Until(() => paid != null));
+        vivo.UpdateVersion();
+        Assert.True(run.Until(() => update != null));
+        vivo.AccountManage();
+        vivo.Logout();
+        Assert.True(run.Until(() => !vivo.IsLogin()));
+
+        Assert.Equal("sdk-10001", uid);
+        Assert.Equal(I18NManager.Instance.GetProp("dranenex.shezhou.cancel"), paid);
+        Assert.Equal("0", update["type"]);
+        Assert.True(run.Logged("[sdk] account"));
+    }
+
+    [Fact]
+    public void DangLeLogsInPaysUnpaidAndLogsOut()
+    {
+        GameRun run = InTheGame();
+        DangLePlugin dangle = DangLePlugin.Instance();
+        string uid = null;
+        bool? paid = null, loggedOut = null;
+        dangle.OnLoginRequestCallback = u => uid = u;
+        dangle.OnPayCallBack = p => paid = p;
+        dangle.OnLogoutBack = (done, msg) => loggedOut = done;
+
+        dangle.Login();
+        Assert.True(run.Until(() => uid != null));
+        dangle.Pay("ORD-2", "4.99", "50 gems");
+        Assert.True(run.Until(() => paid != null));
+        dangle.Account();
+        dangle.Logout();
+        Assert.True(run.Until(() => loggedOut != null));
+
+        Assert.Equal("sdk-10001", uid);
+        Assert.False(paid);
+        Assert.True(loggedOut);
+        Assert.False(dangle.IsLogin());
+        Assert.True(run.Logged("[phone] DangLePlugin._AccountBack(error_code=success)"));
+    }
+
+    [Fact]
+    public void DuoKuLogsInUpdatesAndLogsOut()
+    {
+        GameRun run = InTheGame();
+        DuoKuPlugin duoku = DuoKuPlugin.Instance();
+        string uid = null;
+        bool loggedOut = false;
+        System.Collections.Generic.Dictionary<string, string> update = null;
+        duoku.OnLoginRequestCallback = u => uid = u;
+        duoku.OnUpdateBack = r => update = r;
+        duoku.OnLogoutBack = () => loggedOut = true;
+
+        duoku.Login();
+        Assert.True(run.Until(() => uid != null));
+        duoku.UpdateVersion();
+        Assert.True(run.Until(() => update != null));
+        duoku.AccountManage();
+        duoku.Logout();
+        Assert.True(run.Until(() => loggedOut));
+
+        Assert.Equal("sdk-10001", uid);
+        Assert.Equal("0", update["error_code"]);
+        Assert.False(duoku.IsLogin());
+    }
+
+    [Fact]
+    public void WdjLogsInPaysUnpaidCreatesTheRoleAndLogsOut()
+    {
+        GameRun run = InTheGame();
+        WDJPlugin wdj = WDJPlugin.Instance();
+        string uid = null;
+        bool? paid = null, loggedOut = null;
+        wdj.OnLoginRequestCallback = u => uid = u;
+        wdj.OnPayCallBack = p => paid = p;
+        wdj.OnLogoutBack = (done, msg) => loggedOut = done;
+
+        wdj.Login();
+        Assert.True(run.Until(() => uid != null));
+        wdj.Pay("ORD-4", "499", "50 gems", "Gems");
+        Assert.True(run.Until(() => paid != null));
+        wdj.CreateRole("1", "Hero");
+        wdj.Logout();
+        Assert.True(run.Until(() => loggedOut != null));
+
+        Assert.Equal("sdk-10001", uid);
+        Assert.False(paid);
+        Assert.True(loggedOut);
+        Assert.True(run.Logged("[sdk] role created {\"gameZone\":\"1\",\"roleName\":\"Hero\"}"));
+    }
+
+    [Fact]
+    public void ThePhonesPluginAnswersItsCalls()
+    {
+        GameRun run = InTheGame();
+
+        RalvotraAndroidPlugin.GetMacAddress("PayExample", "OnPhone");
+        RalvotraAndroidPlugin.GetSDCardPath("PayExample", "OnPhone");
+        RalvotraAndroidPlugin.CheckBlacklistProgress("PayExample", "OnPhone", "com.cheat.tool");
+        RalvotraAndroidPlugin.MakeAndroidToast("Saved", 2);
+        RalvotraAndroidPlugin.StartActivity("cn.ralvotra.plugin.WebActivity");
+
+        Assert.True(run.Until(() => run.Count("[example] phone:") == 3));
+        Assert.True(run.Logged("[example] phone: {\"macAddress\":\"02:00:00:4a:7c:19\"}"));
+        Assert.True(run.Logged("[example] phone: {\"sdCard\":\"" + run.PersistentPath + "/sdcard\"}"));
+        Assert.True(run.Logged("[example] phone: []"));
+        Assert.True(run.Logged("[phone] toast: Saved"));
+        Assert.True(run.Logged("[phone] start activity cn.ralvotra.plugin.WebActivity"));
+        Assert.NotNull(RalvotraAndroidPlugin.InvokeClazzStaticMethod("cn.ralvotra.plugin.RalvotraPlugin", "instance"));
+        Assert.True(run.Logged("[phone] AdTstoreTnk init"));
+    }
+
+    [Fact]
+    public void AdjustStartsInItsEnvironmentAndForwardsTheGamesEvents()
+    {
+        GameRun run = InTheGame();
+        Assert.True(run.Until(() => run.Logged("AdjustAttributionorganic0/Organic")));
+        Assert.True(run.Logged("[Adjust] started: app YOUR_ADJUST_APP_TOKEN, Sandbox"));
+
+        ((GameMain)AbstractGameDefine.AbstractGame).RequestAdjustAction("evt_buy:4.99");
+        ((GameMain)AbstractGameDefine.AbstractGame).RequestAdjustAction("evt_open");
+
+        Assert.True(run.Logged("[Adjust] event evt_buy revenue 4.99 USD"));
+        Assert.True(run.Logged("[Adjust] event evt_open"));
+        Assert.False(run.Logged("[Adjust] event evt_open revenue"));
+    }
+
+    [Fact]
+    public void AdjustGoesToProductionForAnUnknownEnvironmentAndNowhereWithout()
+    {
+        GameRun run = InTheGame(assets => File.WriteAllText(assets + "/Config/Adjust.txt", "AdjustEnvironment=Sandbox2\n"));
+        Assert.True(run.Until(() => run.Logged("[Adjust] started")));
+        Assert.True(run.Logged("[Adjust] started: app YOUR_ADJUST_APP_TOKEN, Production"));
+
+        run = InTheGame(assets => File.WriteAllText(assets + "/Config/Adjust.txt", "Environment=Sandbox\n"));
+        Assert.True(run.Until(() => run.Logged("没有配置Adjust环境")));
+        Assert.False(run.Logged("[Adjust] started"));
+    }
+
+    [Fact]
+    public void AdLatteSendsItsLaunchNoticeOnceTheMacIsKnownAndReadsTheReply()
+    {
+        GameRun run = InTheGame();
+        Assert.True(run.Until(() => run.Logged("CallAdLatte error:")));
+        Assert.Equal(1, run.Count("CallAdLatte url: https://kr.adlatte.com/ad_mobile/ex_service/appexec_encrypt.php?device_id=02%3A00%3A00%3A4a%3A7c%3A19&scheme=sg"));
+
+        Find<AdLatteManager>().OnHttpResponse(-990, "<RESULT><RESULT_CODE>1</RESULT_CODE><RESULT_MESSAGE>registered</RESULT_MESSAGE></RESULT>");
+
+        Assert.True(run.Logged("RESULT_CODE:1"));
+        Assert.True(run.Logged("RESULT_MESSAGE:registered"));
+    }
+}
