@@ -18,7 +18,7 @@ public static class StartupScene
         // A scene's objects wake once they are put together, in the scene's order.
         new GameObject("WSAccMgr").AddComponent<WSAccMgr>();
 
-        AccountPanel(Child(new GameObject("UI Root"), "WSAccountPanel"));
+        Panel(Child(new GameObject("UI Root"), "WSAccountPanel"), typeof(WSAccountPanel));
 
         GameObject update = new GameObject("UpdateManager");
         update.SetActive(false);
@@ -33,17 +33,15 @@ public static class StartupScene
         launcher.SetActive(true);
     }
 
-    /// <summary>The account panel with its five screens.</summary>
-    static void AccountPanel(GameObject panel)
+    /// <summary>An account panel, with a hidden screen for each of its screen fields (loginUI: LoginUI).</summary>
+    static void Panel(GameObject go, System.Type type)
     {
-        panel.SetActive(false);
-        WSAccountPanel accountPanel = panel.AddComponent<WSAccountPanel>();
-        accountPanel.loginUI = Screen<WSLoginUI>(panel, "LoginUI");
-        accountPanel.registerUI = Screen<WSRegisterUI>(panel, "RegisterUI");
-        accountPanel.modifyPwdUI = Screen<WSModifyPwdUI>(panel, "ModifyPwdUI");
-        accountPanel.switchAccUI = Screen<WSSwitchAccUI>(panel, "SwitchAccUI");
-        accountPanel.tempAccTipUI = Screen<WSTempAccTipUI>(panel, "TempAccTipUI");
-        panel.SetActive(true);
+        go.SetActive(false);
+        Component panel = go.AddComponent(type);
+        foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+            if (typeof(MonoBehaviour).IsAssignableFrom(field.FieldType))
+                field.SetValue(panel, Screen(field.FieldType, go, char.ToUpper(field.Name[0]) + field.Name.Substring(1), false));
+        go.SetActive(true);
     }
 
     static GameObject Child(GameObject parent, string name)
@@ -60,10 +58,15 @@ public static class StartupScene
     /// </summary>
     public static T Screen<T>(GameObject parent, string name, bool shown = false) where T : MonoBehaviour
     {
+        return (T)Screen(typeof(T), parent, name, shown);
+    }
+
+    static Component Screen(System.Type type, GameObject parent, string name, bool shown)
+    {
         GameObject go = Child(parent, name);
         go.SetActive(false);
-        T screen = go.AddComponent<T>();
-        foreach (FieldInfo field in typeof(T).GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+        Component screen = go.AddComponent(type);
+        foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.Instance | BindingFlags.DeclaredOnly))
         {
             if (field.FieldType == typeof(GameObject) || field.FieldType == typeof(UIButton))
             {
@@ -99,7 +102,7 @@ public static class StartupScene
                 new GameObject("SendBindEmail").AddComponent<SendBindEmail>();
                 new GameObject("QUASANIAManager").AddComponent<QUASANIAManager>();
                 GameObject city = new GameObject("City");
-                AccountPanel(Child(city, "CityAccountPanel"));
+                Panel(Child(city, "CityAccountPanel"), typeof(WSAccountPanel));
                 Screen<WSAccInfoUI>(city, "AccInfoUI", true);
                 Screen<CityInfo91ItemCtrl>(city, "CityInfo91Item", true);
                 Screen<CityInfoQUASANIAItemCtrl>(city, "CityInfoQUASANIAItem", true);
@@ -126,15 +129,7 @@ public static class StartupScene
                 return true;
             case "huawei":
                 new GameObject("AndroidHuaWeiPlugin").AddComponent<AndroidHuaWeiPlugin>();
-                GameObject huawei = new GameObject("HuaWeiPanel");
-                huawei.SetActive(false);
-                WSForHuaWeiPannel huaweiPanel = huawei.AddComponent<WSForHuaWeiPannel>();
-                huaweiPanel.loginUI = Screen<WSForHuaWei>(huawei, "LoginUI");
-                huaweiPanel.registerUI = Screen<WSRegisterUI>(huawei, "RegisterUI");
-                huaweiPanel.modifyPwdUI = Screen<WSModifyPwdUI>(huawei, "ModifyPwdUI");
-                huaweiPanel.switchAccUI = Screen<WSSwitchAccUI>(huawei, "SwitchAccUI");
-                huaweiPanel.tempAccTipUI = Screen<WSTempAccTipUI>(huawei, "TempAccTipUI");
-                huawei.SetActive(true);
+                Panel(new GameObject("HuaWeiPanel"), typeof(WSForHuaWeiPannel));
                 return true;
         }
         return false;
