@@ -32,12 +32,6 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopAll(MonoBehaviour owner)
-        {
-            foreach (Coroutine c in running) if (ReferenceEquals(c.owner, owner)) c.done = true;
-            running.RemoveAll(c => c.done);
-        }
-
         void Step()
         {
             steppedFrame = Time.frameCount;

@@ -9,7 +9,7 @@ namespace UnityEngine
 
     public enum Space { World, Self }
 
-    public enum KeyCode { None, Escape, Return, Space, Backspace, Menu }
+    public enum KeyCode { None, Escape }
 
     public static class SleepTimeout
     {

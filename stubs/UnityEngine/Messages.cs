@@ -21,8 +21,6 @@ namespace UnityEngine
             return null;
         }
 
-        internal static bool Has(Component c, string method) { return Lookup(c.GetType(), method) != null; }
-
         static MethodInfo Lookup(Type type, string method)
         {
             MethodInfo m;

@@ -9,8 +9,6 @@ namespace UnityEngine
     {
         public Coroutine StartCoroutine(IEnumerator routine) { return Coroutine.Start(this, routine); }
 
-        public void StopAllCoroutines() { Coroutine.StopAll(this); }
-
         public static void print(object message) { Debug.Log(message); }
     }
 }

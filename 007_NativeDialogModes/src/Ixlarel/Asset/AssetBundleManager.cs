@@ -51,7 +51,7 @@ namespace Ixlarel.Asset {
         IEnumerator Load(string name, string url, Func<WWW, object> read, AssetWork work) {
             BundleVersion version = VersionManager.Instance.GetBundleVersion(Path.GetFileName(url));
             if (loaded.ContainsKey(name) || (version != null && !version.enable)) {
-                work.Finish(loaded.ContainsKey(name) ? null : name + " is disabled");
+                work.Finish();
                 yield break;
             }
             WWW www = new WWW(url);
@@ -59,11 +59,11 @@ namespace Ixlarel.Asset {
 
             if (www.error != null) {
                 Debug.LogError("Load failed! name=" + name + " url=" + url + " error=" + www.error);
-                work.Finish(www.error);
+                work.Finish();
                 yield break;
             }
             loaded[name] = read(www);
-            work.Finish(null);
+            work.Finish();
         }
 
         public void SetUpdateServerUrl(string url) {

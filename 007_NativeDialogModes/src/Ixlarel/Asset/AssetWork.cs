@@ -5,8 +5,6 @@ namespace Ixlarel.Asset {
     public class AssetWork : AsyncWork {
         bool done;
 
-        public string error;
-
         public override bool isDone {
             get { return done; }
         }
@@ -15,8 +13,7 @@ namespace Ixlarel.Asset {
             get { return done ? 1f : 0f; }
         }
 
-        public void Finish(string error) {
-            this.error = error;
+        public void Finish() {
             done = true;
         }
     }

@@ -57,7 +57,7 @@ namespace Ixlarel.Asset {
                     error = "Load resource failed! bundleName=" + bundleName + " resourceName=" + resourceName;
                 }
             }
-            work.Finish(error);
+            work.Finish();
             if (callback != null) {
                 callback(bundleName, resourceName, obj, paramObj1, paramObj2, error);
             }
