@@ -14,7 +14,8 @@ namespace UnityEngine
 
         public static bool isEditor { get { return false; } }
 
-        public static bool isPlaying { get { return true; } }
+        /// <summary>True while the player runs: from Engine.Reset until the app has quit, as the editor leaves play mode.</summary>
+        public static bool isPlaying { get { return dataPath != null && !Engine.HasQuit; } }
 
         public static string dataPath { get; internal set; }
 
