@@ -1,7 +1,6 @@
 // The UI's material loader (part 005) and the packer's and launcher's lists (part 006).
 using System;
 using System.IO;
-using UnityEngine;
 using Xunit;
 
 public class LoaderTests
