@@ -4,7 +4,8 @@
 //   press <button caption> | click <GameObject name> | type <GameObject name> <text>
 //   key <KeyCode> | send <GameObject name> <method> [text] | quit
 // and prints what the game puts on the clipboard.
-// It ends at Application.Quit, at `quit`, or once stdin has ended and the log has been quiet for 3 s.
+// It ends at Application.Quit, at `quit`, or once stdin has ended and the log has been quiet for 3 s
+// with no request in flight.
 using System;
 using System.Collections.Concurrent;
 using System.IO;
@@ -15,6 +16,20 @@ using UnityEngine;
 public static class Program
 {
     static DateTime lastOutput = DateTime.Now;
+    static readonly HttpRequests requests;
+
+    // Listens before Main runs (and before a test's game starts a request).
+    static Program() { requests = new HttpRequests(); }
+
+    /// <summary>
+    /// True once nothing has been printed for that many seconds; while a request is in flight (a
+    /// WWW not done, an HTTP request not answered) the time counts anew.
+    /// </summary>
+    public static bool Quiet(double seconds)
+    {
+        if (requests.InFlight > 0 || WWW.NotDone > 0) lastOutput = DateTime.Now;
+        return (DateTime.Now - lastOutput).TotalSeconds > seconds;
+    }
 
     /// <summary>The repository: the folder above this program that holds Game.sln.</summary>
     public static string Root()
@@ -47,7 +62,7 @@ public static class Program
         Engine.Reset(data, persistent, device);
         Console.WriteLine("[player] data " + Application.dataPath + ", saved files " + Application.persistentDataPath);
         StartupScene.Load();
-        bool city = scene == "accounts" || scene == "pay";
+        bool cityScene = scene == "accounts" || scene == "pay", city = cityScene;
         if (scene != null && !city && !StartupScene.Add(scene))
         {
             Console.Error.WriteLine("[player] no scene " + scene);
@@ -66,15 +81,21 @@ public static class Program
         reader.Start();
 
         string screen = "", clipboard = GUIUtility.systemCopyBuffer, waiting = null;
+        int levels = 0;
         while (!Engine.HasQuit)
         {
-            // A scene of the city's loads once the player is signed in and in the game.
+            // A scene of the city's loads once the player is signed in and in the game, and again
+            // once the sign-in that follows a scene load (its loading panel shown) is over.
             WSAccMgr accMgr = UnityEngine.Object.FindObjectOfType<WSAccMgr>();
+            if (cityScene && levels != Engine.LevelsLoaded && GameObject.Find("LevelLoadPanel") != null)
+            {
+                levels = Engine.LevelsLoaded;
+                city = true;
+            }
             if (city && accMgr.dranenexUser != null && accMgr.dranenexUser._WST != "" && GameObject.Find("LevelLoadPanel") == null)
             {
                 city = false;
                 StartupScene.Add(scene);
-                scene = null;
             }
             // A command for a button or object not shown yet waits for it; later lines wait behind it.
             string command;
@@ -96,7 +117,7 @@ public static class Program
                 clipboard = GUIUtility.systemCopyBuffer;
                 Engine.Output("--- clipboard ---\n" + clipboard + "-----------------");
             }
-            if (inputEnded && (DateTime.Now - lastOutput).TotalSeconds > 3)
+            if (inputEnded && Quiet(3))
             {
                 if (Engine.PendingPress != null) Console.WriteLine("[player] no button \"" + Engine.PendingPress + "\" was shown");
                 if (waiting != null) Console.WriteLine("[player] not done, nothing to do it on: " + waiting);
@@ -160,10 +181,10 @@ public static class Program
                 return true;
             case "send":
                 // The phone's answers come late: this one waits until the object is there and the
-                // game has been quiet for half a second.
+                // game has been quiet for half a second, with no request in flight.
                 string[] sent = arg.Split(new[] { ' ' }, 3);
                 if (sent.Length < 2) Console.WriteLine("[player] send <GameObject name> <method> [text]");
-                else if (GameObject.Find(sent[0]) == null || (DateTime.Now - lastOutput).TotalSeconds < 0.5) return false;
+                else if (GameObject.Find(sent[0]) == null || !Quiet(0.5)) return false;
                 else Engine.UnitySendMessage(sent[0], sent[1], sent.Length > 2 ? sent[2] : "");
                 return true;
             case "quit": Application.Quit(); return true;

@@ -89,7 +89,8 @@ public static class StartupScene
     /// "accounts" the city's account panel and the account screens that the city's settings (not
     /// here) open, shown, with the objects they look up; "huawei" the HuaWei channel's account
     /// panel, whose account check runs as it starts; "pay" the payment panels, the payment, channel
-    /// SDK, attribution and ad objects, and the example's buttons that call them.
+    /// SDK, attribution and ad objects, and the example's buttons that call them. Loaded again, a
+    /// scene adds none of the objects that a scene load kept.
     /// </summary>
     public static bool Add(string scene)
     {
@@ -101,6 +102,8 @@ public static class StartupScene
             case "accounts":
                 new GameObject("SendBindEmail").AddComponent<SendBindEmail>();
                 new GameObject("QUASANIAManager").AddComponent<QUASANIAManager>();
+                // Loaded again, the scene finds what a scene load kept: the city, which holds a kept panel.
+                if (GameObject.Find("City") != null) return true;
                 GameObject city = new GameObject("City");
                 Panel(Child(city, "CityAccountPanel"), typeof(WSAccountPanel));
                 Screen<WSAccInfoUI>(city, "AccInfoUI", true);
@@ -124,7 +127,7 @@ public static class StartupScene
                 payPanels.SetActive(true);
                 Screen<PayCardTypeItem>(new GameObject("CardTypes"), "CardTypeItem", true);
                 foreach (string plugin in new[] { "WSPayMgr", "VIVOPlugin", "DangLePlugin", "DuoKuPlugin", "WDJPlugin", "TnkFactoryPlugin", "AdjustManager", "AdLatteManager" })
-                    new GameObject(plugin).AddComponent(typeof(AppLauncher).Assembly.GetType(plugin));
+                    if (GameObject.Find(plugin) == null) new GameObject(plugin).AddComponent(typeof(AppLauncher).Assembly.GetType(plugin));
                 new GameObject("PayExample").AddComponent<PayExample>();
                 return true;
             case "huawei":

@@ -82,6 +82,9 @@ public class AccountTests
         Assert.True(run.Until(() => !Shown("CityAccountPanel/LoginUI")));
         Assert.Equal(email, AccMgr.dranenexUser._dranenex_wsmail);
         Assert.Equal("secret1", PlayerPrefs.GetString("dranenex_wsPassword"));
+        // The scene load that follows signs in again, with the saved e-mail, to the player.
+        Assert.True(run.Until(() => run.Logged("Player loaded")));
+        Assert.True(run.Logged("[engine] load level 1"));
     }
 
     [Fact]
@@ -194,6 +197,9 @@ public class AccountTests
         Assert.Null(AccMgr.dranenexUser);
         Assert.False(PlayerPrefs.HasKey("dranenex_id"));
         Assert.False(Shown("ConfirmBoxBtn2"));
+        // The sign-in runs again from scratch.
+        Assert.True(run.Until(() => run.Count("cmd 105 ") == 2 && !Shown("LevelLoadPanel")));
+        UnityEngine.Object.FindObjectOfType<WSAccInfoUI>().Init();
     }
 
     [Fact]
@@ -268,14 +274,14 @@ public class AccountTests
         WSForHuaWeiPannel panel = UnityEngine.Object.FindObjectOfType<WSForHuaWeiPannel>();
         panel.OpenLoginWithCheck(true);
         Assert.True(run.Until(() => Shown("HuaWeiPanel/LoginUI")));
+        Click(run, "HuaWeiPanel/LoginUI/btnBack");
+        Assert.True(run.Logged("SendMessage SDK_doLogin has no receiver!"));
 
         Fill("HuaWeiPanel/LoginUI", "email", email, "password", "secret1");
         Click(run, "HuaWeiPanel/LoginUI/btnLogin");
 
         Assert.True(run.Until(() => WSForHuaWei.isOpenHuaWei));
         Assert.Equal(email, AccMgr.dranenexUser._dranenex_wsmail);
-        Click(run, "HuaWeiPanel/LoginUI/btnBack");
-        Assert.True(run.Logged("SendMessage SDK_doLogin has no receiver!"));
     }
 
     [Fact]

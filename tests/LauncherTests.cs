@@ -1,6 +1,9 @@
 // The launcher chain that AppLauncher drives, from the startup scene to the launched Game prefab.
 using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -69,5 +72,33 @@ public class LauncherTests
         Assert.True(run.Until(() => Engine.HasQuit));
         Assert.True(run.Logged("GameLauncher read game config failed!"));
         Assert.False(run.Logged("i18.txt"));
+    }
+
+    [Fact]
+    public void ThePlayerIsNotQuietWhileARequestIsInFlight()
+    {
+        new GameRun(startup: false);
+        // A proxy that takes the request and holds it.
+        TcpListener proxy = new TcpListener(IPAddress.Loopback, 0);
+        proxy.Start();
+        IWebProxy servers = System.Net.Http.HttpClient.DefaultProxy;
+        System.Net.Http.HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)proxy.LocalEndpoint).Port);
+        try
+        {
+            new UJNet.NetClient().HttpGet("http://gate.example/", null, 1);
+            System.Threading.Tasks.Task<TcpClient> accepted = proxy.AcceptTcpClientAsync();
+            Assert.True(accepted.Wait(5000));
+            using (TcpClient held = accepted.Result)
+            {
+                Thread.Sleep(100);
+                Assert.False(Program.Quiet(0.05));
+            }
+        }
+        finally
+        {
+            proxy.Stop();
+            System.Net.Http.HttpClient.DefaultProxy = servers;
+        }
+        Assert.True(SpinWait.SpinUntil(() => Program.Quiet(0.05), 5000));
     }
 }

@@ -14,6 +14,7 @@ public class ChannelUtil
 
     public static IEnumerator LoadScene(int sceneId)
     {
+        Application.LoadLevel(sceneId);
         yield return 1;
     }
 }

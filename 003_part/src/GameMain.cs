@@ -53,6 +53,15 @@ public class GameMain : MonoBehaviour, AbstractGame
 		gate.OnInit ();
 	}
 
+	/// <summary>
+	/// After a scene load (a login, a switch or a logout on the account screens) the sign-in runs
+	/// again with what the account screens saved.
+	/// </summary>
+	void OnLevelWasLoaded (int level)
+	{
+		Start ();
+	}
+
 	public void AddFinishNoticeListener (AbstractGameDefine.OnFinishNoticeDelegate del) { finishNoticeListeners += del; }
 
 	public void RemoveFinishNoticeListener (AbstractGameDefine.OnFinishNoticeDelegate del) { finishNoticeListeners -= del; }

@@ -36,6 +36,9 @@ namespace UnityEngine
 
         public static void OpenURL(string url) { Engine.Trace("[app] open url " + url); }
 
+        /// <summary>Loads the scene at the end of the frame (the game's scenes are not here: it adds none).</summary>
+        public static void LoadLevel(int index) { Engine.levelToLoad = index; }
+
         public static void Quit() { Engine.quitRequested = true; }
     }
 }

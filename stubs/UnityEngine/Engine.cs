@@ -1,6 +1,7 @@
 // Part of the game engine's stand-in: the scene, the player loop and the player's input.
 // Each frame: Start for new scripts, Update, the coroutines, LateUpdate, OnGUI, then the
-// objects destroyed during the frame go. Application.Quit ends the loop after OnApplicationQuit.
+// objects destroyed during the frame go, and a scene load is made. Application.Quit ends the loop
+// after OnApplicationQuit.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -17,6 +18,10 @@ namespace UnityEngine
         static readonly List<Object> toDestroy = new List<Object>();
         static readonly System.Collections.Concurrent.ConcurrentQueue<Action> nextFrame = new System.Collections.Concurrent.ConcurrentQueue<Action>();
         internal static bool quitRequested;
+        internal static int levelToLoad = -1;
+
+        /// <summary>How many scene loads the game has made.</summary>
+        public static int LevelsLoaded { get; private set; }
 
         /// <summary>Where the log, the traces and the screen go; the player prints them.</summary>
         public static Action<string> Output = Console.WriteLine;
@@ -38,6 +43,8 @@ namespace UnityEngine
             Action pending;
             while (nextFrame.TryDequeue(out pending)) { }
             quitRequested = HasQuit = false;
+            levelToLoad = -1;
+            LevelsLoaded = 0;
             ScreenText = "";
             Application.dataPath = Path.GetFullPath(dataPath);
             Application.persistentDataPath = Path.GetFullPath(persistentDataPath);
@@ -127,12 +134,29 @@ namespace UnityEngine
             Input.down.Clear();
             foreach (Object o in toDestroy.ToArray()) DestroyNow(o);
             toDestroy.Clear();
+            if (levelToLoad >= 0) LoadLevel();
             if (quitRequested)
             {
                 SendAll("OnApplicationQuit", false);
                 PlayerPrefs.Save();
                 HasQuit = true;
                 Trace("[app] quit");
+            }
+        }
+
+        // A scene load: the roots that hold no kept object go, then the rest get OnLevelWasLoaded.
+        static void LoadLevel()
+        {
+            int level = levelToLoad;
+            levelToLoad = -1;
+            foreach (GameObject go in objects.ToArray())
+                if (!go.destroyed && go.transform.parent == null && !go.HoldsKept()) DestroyNow(go);
+            LevelsLoaded++;
+            Trace("[engine] load level " + level);
+            foreach (MonoBehaviour b in Live())
+            {
+                System.Reflection.MethodInfo m = Messages.Find(b.GetType(), "OnLevelWasLoaded", new[] { typeof(int) });
+                if (m != null) Messages.Invoke(b, m, new object[] { level });
             }
         }
 

@@ -10,6 +10,7 @@ namespace UnityEngine
     {
         internal readonly List<Component> components = new List<Component>();
         internal readonly bool isAsset;
+        internal bool keptOnLoad;
         bool m_Active = true;
         readonly Transform m_Transform;
 
@@ -38,6 +39,9 @@ namespace UnityEngine
         }
 
         internal bool inScene { get { return !isAsset && !destroyed; } }
+
+        // A root that holds an object kept by DontDestroyOnLoad outlives a scene load.
+        internal bool HoldsKept() { return keptOnLoad || transform.children.Exists(c => c.gameObject.HoldsKept()); }
 
         void Attach(Component c)
         {

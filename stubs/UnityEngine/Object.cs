@@ -41,8 +41,12 @@ namespace UnityEngine
 
         public static void DestroyImmediate(Object obj) { Engine.Destroy(obj, true); }
 
-        // Nothing loads another scene here, so every object already outlives its scene.
-        public static void DontDestroyOnLoad(Object target) { }
+        /// <summary>The object (a script's object) and the root that holds it outlive a scene load.</summary>
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject ?? ((Component)target).gameObject;
+            go.keptOnLoad = true;
+        }
 
         public static Object FindObjectOfType(Type type) { return Engine.FindObjectOfType(type); }
 

@@ -15,12 +15,17 @@ namespace UnityEngine
         byte[] m_Bytes = new byte[0];
         string m_Error;
         bool traced;
+        static int notDone;
 
         public WWW(string url)
         {
             this.url = url;
+            System.Threading.Interlocked.Increment(ref notDone);
             task = Task.Run(() => Fetch());
         }
+
+        /// <summary>How many WWWs have no answer yet.</summary>
+        public static int NotDone { get { return notDone; } }
 
         public string url { get; private set; }
 
@@ -49,6 +54,10 @@ namespace UnityEngine
             catch (Exception e)
             {
                 m_Error = (e.InnerException ?? e).Message;
+            }
+            finally
+            {
+                System.Threading.Interlocked.Decrement(ref notDone);
             }
         }
 
