@@ -174,6 +174,8 @@ public class AccountTests
     {
         GameRun run = SignedIn();
         CityPanel.OpenTempAccTip();
+        Engine.Frame();
+        Assert.Equal(I18NManager.Instance.GetProp("Login.des1"), Text("CityAccountPanel/TempAccTipUI/lblDes1"));
 
         Click(run, "CityAccountPanel/TempAccTipUI/btnRegister");
 
@@ -219,6 +221,20 @@ public class AccountTests
         Assert.True(run.Logged("resultType:1,code:,message:"));
         Assert.False(run.Logged("cmd -1001"));
         Assert.Equal(id, AccMgr.dranenexUser._dranenex_id);
+    }
+
+    [Fact]
+    public void ARegisteredAccountSignedInWithItsSavedTicketAfterARestartIsBound()
+    {
+        GameRun first = SignedIn();
+        string email = Register(first);
+        first.Quit();
+
+        GameRun run = new GameRun(persistent: first.PersistentPath);
+        Assert.True(run.Until(() => run.Logged("cmd 100 ") && !Shown("LevelLoadPanel")));
+        StartupScene.Add("accounts");
+        UnityEngine.Object.FindObjectOfType<WSAccInfoUI>().Init();
+        Assert.Equal("Account: " + email, Text("AccInfoUI/accInfo"));
     }
 
     [Fact]
@@ -275,7 +291,7 @@ public class AccountTests
         panel.OpenLoginWithCheck(true);
         Assert.True(run.Until(() => Shown("HuaWeiPanel/LoginUI")));
         Click(run, "HuaWeiPanel/LoginUI/btnBack");
-        Assert.True(run.Logged("SendMessage SDK_doLogin has no receiver!"));
+        Assert.True(run.Logged("[sdk] login {\"gameObject\":\"AndroidHuaWeiPlugin\"}"));
 
         Fill("HuaWeiPanel/LoginUI", "email", email, "password", "secret1");
         Click(run, "HuaWeiPanel/LoginUI/btnLogin");

@@ -102,16 +102,17 @@ public class GameplayTests
     }
 
     [Fact]
-    public void TheGuideDialogShowsItsTextAndTheSpriteWhenItHasOne()
+    public void TheGuideDialogShowsItsTitleTextAndTheSpriteWhenItHasOne()
     {
         new GameRun(startup: false);
         GameObject box = new GameObject("GuideBox");
         box.SetActive(false);
-        GuideDialog guide = new GuideDialog { box = box, content = box.AddComponent<UILabel>() };
+        GuideDialog guide = new GuideDialog { box = box, content = box.AddComponent<UILabel>(), title = new GameObject("GuideTitle").AddComponent<UILabel>() };
 
         guide.Show("Guide", "Drag to aim", "icon_aim");
         Assert.True(guide.active);
         Assert.Equal("Drag to aim", guide.Content);
+        Assert.Equal("Guide", guide.title.text);
 
         guide.sprite = box.AddComponent<UISprite>();
         guide.Show("Guide", "Tap to fire", "icon_fire");

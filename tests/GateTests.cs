@@ -88,16 +88,30 @@ public class GateTests
         Assert.False(run.Logged("cmd 105"));
     }
 
-    [Theory]
-    [InlineData("variants/twmios", "IOS_QUASANIA_IPHONE")]
-    [InlineData("variants/twmadd", "ANDROID_QUASANIA_GOOGLE")]
-    public void TheQuasaniaGatesOpenTheQuasaniaLoginAfterTheNotice(string data, string stype)
+    [Fact]
+    public void TheTwmaddGateOpensTheQuasaniaLoginAfterTheNotice()
     {
-        GameRun run = new GameRun(data: data);
+        GameRun run = new GameRun(data: "variants/twmadd");
 
         Assert.True(run.Until(() => run.Logged("[QUASANIA] login done for guest-")));
-        Assert.True(run.Logged("Channel Info: " + stype));
+        Assert.True(run.Logged("Channel Info: ANDROID_QUASANIA_GOOGLE"));
         Assert.Equal("-1", AbstractGameDefine.AbstractGame.GetGameUuid());
+    }
+
+    [Fact]
+    public void TheTwmiosGateSignsInTheQuasaniaUserAndLoadsThePlayerOfAnExistingAccount()
+    {
+        GameRun first = new GameRun(data: "variants/twmios");
+        Assert.True(first.Until(() => first.Logged("cmd 100 ")));
+        Assert.True(first.Logged("cmd 105 {\"seid\":\"guest-"));
+        string lid = AbstractGameDefine.AbstractGame.GetGameUuid();
+        Assert.StartsWith("lid-", lid);
+        Assert.Contains("\"id\":\"" + lid + "\"", File.ReadAllText(first.PersistentPath + "/quasaniaLogin.dat"));
+        first.Quit();
+
+        GameRun run = new GameRun(data: "variants/twmios", persistent: first.PersistentPath);
+        Assert.True(run.Until(() => run.Logged("Player loaded")));
+        Assert.True(run.Logged("cmd 100 {\"lid\":\"" + lid + "\""));
     }
 
     [Fact]

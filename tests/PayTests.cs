@@ -239,10 +239,13 @@ public class PayTests
 
         ((GameMain)AbstractGameDefine.AbstractGame).RequestAdjustAction("evt_buy:4.99");
         ((GameMain)AbstractGameDefine.AbstractGame).RequestAdjustAction("evt_open");
+        ((GameMain)AbstractGameDefine.AbstractGame).RequestAdjustAction("evt_bad:abc");
 
         Assert.True(run.Logged("[Adjust] event evt_buy revenue 4.99 USD"));
         Assert.True(run.Logged("[Adjust] event evt_open"));
         Assert.False(run.Logged("[Adjust] event evt_open revenue"));
+        Assert.True(run.Logged("[Adjust] event evt_bad"));
+        Assert.False(run.Logged("[Adjust] event evt_bad revenue"));
     }
 
     [Fact]

@@ -33,12 +33,12 @@ public class StoreDataTests
     }
 
     [Fact]
-    public void VipPrivilegesSplitIntoNumberedPairsAndAnEntryWithoutAtIsEmpty()
+    public void VipPrivilegesAreKeyedByTheirIdAndAnEntryWithoutAtIsEmptyAtItsPosition()
     {
         ShopVipItemData vip = new ShopVipItemData();
-        vip.LoadFromUJObject(Reply("{\"vid\":3,\"costcash\":60,\"privlege\":\"1@550$3&2@2$5&6\"}"));
+        vip.LoadFromUJObject(Reply("{\"vid\":3,\"costcash\":60,\"privlege\":\"1@550$3&6@3$x&9\"}"));
 
-        Assert.Equal(new[] { Pair(0, "550", "3"), Pair(1, "2", "5"), Pair(2, "", "") }, vip.Privleges);
+        Assert.Equal(new[] { Pair(1, "550", "3"), Pair(6, "3", "x"), Pair(2, "", "") }, vip.Privleges);
         Assert.Equal(60, vip.CostCash);
         Assert.Empty(vip.AnalysisArivlegeStr(null));
     }

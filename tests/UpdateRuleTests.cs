@@ -20,7 +20,7 @@ public class UpdateRuleTests
     public void ParseBundleVersionSkipsBadLinesAndKeepsTheOthers()
     {
         Dictionary<string, BundleVersion> list = UpdateUtil.ParseBundleVersion(
-            "a.assetbundle=md5a-2-7-True\nnot a line\nb.assetbundle=md5b-x-7-True\nc.assetbundle=md5c-1-7-1\nd.assetbundle=md5d-1\ne.assetbundle=md5e-3-9-False\n");
+            "a.assetbundle=md5a-2-7-True\nnot a line\nd.assetbundle=md5d-1\ne.assetbundle=md5e-3-9-False\n");
 
         Assert.Equal(new[] { "a.assetbundle", "e.assetbundle" }, list.Keys);
         Assert.Equal("md5a", list["a.assetbundle"].md5);

@@ -138,7 +138,7 @@ public class UpdateTests
     }
 
     [Fact]
-    public void EscapeDuringTheUpdateAsksToQuitAndCanBeCancelled()
+    public void EscapeDuringTheUpdateAsksToQuitAndCanBeCancelledOrQuit()
     {
         GameRun run = new GameRun();
         Device.Set("networkType", "4G");
@@ -149,5 +149,12 @@ public class UpdateTests
         Engine.Press("Quit the game?");
         Assert.True(run.Until(() => !Engine.ScreenText.Contains("[window]")));
         Assert.False(Engine.HasQuit);
+
+        // Its OK quits, though the network prompt's continue was never pressed.
+        Engine.KeyDown(KeyCode.Escape);
+        Assert.True(run.Until(() => Engine.ScreenText.Contains("[button] Quit the game?")));
+        Engine.Press("OK");
+        Assert.True(run.Until(() => Engine.HasQuit));
+        Assert.False(run.Logged(".assetbundle?db="));
     }
 }

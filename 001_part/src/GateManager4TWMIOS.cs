@@ -105,7 +105,20 @@ public class GateManager4TWMIOS : GateEntry
 		// Looks up QUASANIAManager when the notice closes. LoginGate_Itnl writes into quasaniaMgr.user, so
 		// this lookup has to happen before a gate reply is handled.
 		quasaniaMgr = FindObjectOfType(typeof(QUASANIAManager)) as QUASANIAManager;
+		quasaniaMgr.loginCallback = OnQuasaniaLogin;
 		quasaniaMgr.OpenLogin(true);
+	}
+
+	/// <summary>
+	/// The QUASANIA login's user id is the game uuid that the gate login sends as seid.
+	/// </summary>
+	private void OnQuasaniaLogin(bool success, string userId)
+	{
+		if (success)
+		{
+			AbstractGame.SetGameUuid(userId);
+			LoginGate();
+		}
 	}
 	
 	private void OnPlayerInfoLoaded(IPlayerInfo info)
@@ -135,6 +148,12 @@ public class GateManager4TWMIOS : GateEntry
 	
     private void LoginAccount()
     {
+        UJObject param = UJObject.NewInstance();
+        param.PutUtfString("lid", GetUniqLid());
+        param.PutUtfString("license", license);
+        param.PutUtfString("uuid", uuid);
+        param.PutUJObject("clinfo", CommonUtil.GetClientInfo());
+        client.SendRequest(null, 100, param, false, LK_LOGIN_ACCOUNT);
     }
     public string GetUniqLid()
     {
@@ -150,6 +169,14 @@ public class GateManager4TWMIOS : GateEntry
         }
 		if(cmd != 100)
 		{
+			if (cmd == 105)
+			{
+				LoginGate_Itnl(param);
+			}
+		}
+		else
+		{
+			Login_Account_Itnl(param);
 		}
     }
 

@@ -68,7 +68,7 @@ public class ShopVipItemData
                 kv = new KeyValuePair<string, string>(subString.Substring(0, splitIndex),
                     subString.Substring(splitIndex + 1, subString.Length - splitIndex - 1));
 
-                pair = new KeyValuePair<int, KeyValuePair<string, string>>(i, kv);
+                pair = new KeyValuePair<int, KeyValuePair<string, string>>(privId, kv);
             }
             list.Add(pair);
 

@@ -471,6 +471,8 @@ public class WSAccMgr : MonoBehaviour
 			dranenexUser._dranenex_login_type = (int)jsonData["loginType"];
 			dranenexUser._dranenex_registerPlatform = (string)jsonData["platform"];
 			dranenexUser._dranenex_device_id = WSDes.DecryptDES((string)jsonData["deviceId"]);
+			if(!String.IsNullOrEmpty(dranenexUser._dranenex_wsmail))
+				dranenexUser._dranenex_isbind = 1;
 			dranenexUser.parseSpUser(jsonData["spUsers"]);
             
 		}

@@ -17,6 +17,10 @@ public class WSTempAccTipUI : MonoBehaviour {
         panelManager = transform.parent.GetComponent<WSAccountPanel>() ;
 	}
 
+	void Start () {
+        InitLabel();
+	}
+
     private void InitLabel()
     {
         lblRegisterNow.text = I18NManager.Instance.GetProp("Login.btn.xianzaizhuce");

@@ -204,13 +204,17 @@ public class GameMain : MonoBehaviour, AbstractGame
 
 	/// <summary>
 	/// What the native side sends when the game asks for an attribution event: its token, then
-	/// ":" and the revenue when it has one.
+	/// ":" and the revenue when it has one (one that is not a number is tracked as none).
 	/// </summary>
 	public void RequestAdjustAction (string request)
 	{
 		string[] parts = request.Split (':');
+		double revenue;
+		if (parts.Length < 2 || !double.TryParse (parts [1], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out revenue)) {
+			revenue = -1;
+		}
 		if (requestAdjustActionCompleteListeners != null) {
-			requestAdjustActionCompleteListeners (parts [0], parts.Length > 1 ? double.Parse (parts [1], System.Globalization.CultureInfo.InvariantCulture) : -1);
+			requestAdjustActionCompleteListeners (parts [0], revenue);
 		}
 	}
 

@@ -44,8 +44,7 @@ public class GuideDialog
     public void Show(string t, string str)
     {
         Content = str;
-        // Showing only sets the content text and activates the box; the title parameter t is not
-        // applied to any label.
+        title.text = t;
         active = true;
     }
     

@@ -157,6 +157,7 @@ public class UpdateMsgBox : MonoBehaviour
 
         OnClickDown = down;
         OnClickQuitDown = quitDown;
+        OnClickGoon = null;
     }
     /// <summary>
     /// Continue-style prompt, which always shows the skip button.
