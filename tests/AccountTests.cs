@@ -162,11 +162,14 @@ public class AccountTests
         Assert.True(run.Until(() => Shown("CityAccountPanel/SwitchAccUI")));
 
         Fill("CityAccountPanel/SwitchAccUI", "email", other, "password", "secret1");
+        string lid = (string)ScopeHolder.attr["req_auth_key"];
         Click(run, "CityAccountPanel/SwitchAccUI/btnLogin");
 
         Assert.True(run.Until(() => run.Logged("cmd 3301 {\"email\":\"" + other + "\",\"type\":1} -> {\"state\":1}")));
         Assert.False(Shown("CityAccountPanel/SwitchAccUI"));
-        Assert.Equal(other, GameRun.Servers.State.BoundEmails[(string)ScopeHolder.attr["req_auth_key"]]);
+        Assert.Equal(other, GameRun.Servers.State.BoundEmails[lid]);
+        // The scene load that follows signs the switched account in, to its player.
+        Assert.True(run.Until(() => run.Logged("Player loaded")));
     }
 
     [Fact]
