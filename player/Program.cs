@@ -62,8 +62,8 @@ public static class Program
         Engine.Reset(data, persistent, device);
         Console.WriteLine("[player] data " + Application.dataPath + ", saved files " + Application.persistentDataPath);
         StartupScene.Load();
-        bool cityScene = scene == "accounts" || scene == "pay", city = cityScene;
-        if (scene != null && !city && !StartupScene.Add(scene))
+        bool cityScene = scene == "accounts" || scene == "pay", city = cityScene, huawei = scene == "huawei";
+        if (scene != null && !city && !huawei && !StartupScene.Add(scene))
         {
             Console.Error.WriteLine("[player] no scene " + scene);
             return 2;
@@ -95,6 +95,12 @@ public static class Program
             if (city && accMgr.dranenexUser != null && accMgr.dranenexUser._WST != "" && GameObject.Find("LevelLoadPanel") == null)
             {
                 city = false;
+                StartupScene.Add(scene);
+            }
+            // The HuaWei scene comes once the game's start has the phone's device info.
+            if (huawei && ScopeHolder.attr.ContainsKey("android_sdcard_path"))
+            {
+                huawei = false;
                 StartupScene.Add(scene);
             }
             // A command for a button or object not shown yet waits for it; later lines wait behind it.

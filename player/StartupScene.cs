@@ -85,19 +85,19 @@ public static class StartupScene
     }
 
     /// <summary>
-    /// Adds another scene's objects: "errors" is the on-screen log viewer (ErrorDisplay);
-    /// "accounts" the city's account panel and the account screens that the city's settings (not
-    /// here) open, shown, with the objects they look up; "huawei" the HuaWei channel's account
-    /// panel, whose account check runs as it starts; "pay" the payment panels, the payment, channel
-    /// SDK, attribution and ad objects, and the example's buttons that call them. Loaded again, a
-    /// scene adds none of the objects that a scene load kept.
+    /// Adds another scene's objects: "errors" is the on-screen log viewer (ErrorDisplay), its logs
+    /// drawn; "accounts" the city's account panel and the account screens that the city's settings
+    /// (not here) open, shown, with the objects they look up; "huawei" (once the device info is
+    /// there) the HuaWei channel's account panel, whose account check runs as it starts; "pay" the
+    /// payment panels, the payment, channel SDK, attribution and ad objects, and the example's
+    /// buttons that call them. Loaded again, a scene adds none of the objects that a load kept.
     /// </summary>
     public static bool Add(string scene)
     {
         switch (scene)
         {
             case "errors":
-                new GameObject("ErrorDisplay").AddComponent<ErrorDisplay>();
+                new GameObject("ErrorDisplay").AddComponent<ErrorDisplay>().Log = true;
                 return true;
             case "accounts":
                 new GameObject("SendBindEmail").AddComponent<SendBindEmail>();
@@ -131,6 +131,8 @@ public static class StartupScene
                 new GameObject("PayExample").AddComponent<PayExample>();
                 return true;
             case "huawei":
+                // The account manager gets the device info, as the channel's gate (stripped) would give it.
+                Object.FindObjectOfType<WSAccMgr>().Init();
                 new GameObject("AndroidHuaWeiPlugin").AddComponent<AndroidHuaWeiPlugin>();
                 Panel(new GameObject("HuaWeiPanel"), typeof(WSForHuaWeiPannel));
                 return true;

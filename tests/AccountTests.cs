@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class AccountTests
 {
@@ -13,18 +14,7 @@ public class AccountTests
 
     static string NewEmail() { return "u" + Guid.NewGuid().ToString("N").Substring(0, 8) + "@mail.test"; }
 
-    static bool Shown(string name) { return GameObject.Find(name) != null; }
-
     static string Text(string name) { return GameObject.Find(name).GetComponent<UILabel>().text; }
-
-    static GameRun SignedIn()
-    {
-        GameRun run = new GameRun();
-        Assert.True(run.Until(() => run.Logged("cmd 100 ") && !Shown("LevelLoadPanel")));
-        Assert.True(StartupScene.Add("accounts"));
-        Engine.Frame();
-        return run;
-    }
 
     static void Fill(string screen, params string[] fieldsAndTexts)
     {
@@ -49,7 +39,7 @@ public class AccountTests
     [Fact]
     public void TheLoginScreenTipsABadEntryBeforeAnyRequest()
     {
-        GameRun run = SignedIn();
+        GameRun run = SignedIn("accounts");
         CityPanel.OpenLogin(true);
         int requests = run.Count("[servers] POST sso.example");
 
@@ -66,7 +56,7 @@ public class AccountTests
     [Fact]
     public void AnEmailLoginWithAWrongPasswordShowsTheMessageAndTheRightOneSignsIn()
     {
-        GameRun run = SignedIn();
+        GameRun run = SignedIn("accounts");
         string email = Register(run);
         CityPanel.OpenLoginWithCheck(true);
         Assert.True(run.Until(() => Shown("CityAccountPanel/LoginUI")));
@@ -90,7 +80,7 @@ public class AccountTests
     [Fact]
     public void ASavedEmailLoginWithAnExpiredTicketReopensTheLogin()
     {
-        GameRun run = SignedIn();
+        GameRun run = SignedIn("accounts");
         string email = Register(run);
 
         AccMgr.dranenexUser._loginTicket = "LT-long-gone";
@@ -106,7 +96,7 @@ public class AccountTests
     [Fact]
     public void RegisteringFromTheAccountInfoBindsTheGuestAndATakenEmailIsRefused()
     {
-        GameRun run = SignedIn();
+        GameRun run = SignedIn("accounts");
         UnityEngine.Object.FindObjectOfType<WSAccInfoUI>().Init();
         Assert.Equal("Register", Text("AccInfoUI/btnModify"));
         Click(run, "AccInfoUI/btnModify");
@@ -131,7 +121,7 @@ public class AccountTests
     [Fact]
     public void ChangingThePasswordNeedsTheOldOne()
     {
-        GameRun run = SignedIn();
+        GameRun run = SignedIn("accounts");
         string email = Register(run);
         AccMgr.dranenexUser._dranenex_wsmail = email;
         AccMgr.dranenexUser._dranenex_isbind = 1;
@@ -154,7 +144,7 @@ public class AccountTests
     [Fact]
     public void SwitchingToAnotherAccountAsksTheGameToBindItsEmail()
     {
-        GameRun run = SignedIn();
+        GameRun run = SignedIn("accounts");
         string other = Register(run);
         AccMgr.dranenexUser._dranenex_isbind = 1;
         UnityEngine.Object.FindObjectOfType<WSAccInfoUI>().Init();
@@ -175,7 +165,7 @@ public class AccountTests
     [Fact]
     public void TheTempAccountTipOpensTheRegisterScreen()
     {
-        GameRun run = SignedIn();
+        GameRun run = SignedIn("accounts");
         CityPanel.OpenTempAccTip();
         Engine.Frame();
         Assert.Equal(I18NManager.Instance.GetProp("Login.des1"), Text("CityAccountPanel/TempAccTipUI/lblDes1"));
@@ -189,7 +179,7 @@ public class AccountTests
     [Fact]
     public void AnAccountOtherThanThePhonesOwnCanLogOutThroughTheConfirmBox()
     {
-        GameRun run = SignedIn();
+        GameRun run = SignedIn("accounts");
         Directory.CreateDirectory(run.PersistentPath + "/sdcard/.dranenex");
         File.WriteAllText(run.PersistentPath + "/sdcard/.dranenex/" + WSAccMgr.androidFileName, "{\"wistone_id\":1,\"dranenex_id\":\"99999\",\"dranenex_wsmail\":\"\"}");
         UnityEngine.Object.FindObjectOfType<WSAccInfoUI>().Init();
@@ -210,7 +200,7 @@ public class AccountTests
     [Fact]
     public void TheUserIsKeptInPlayerPrefsTheIdFileAndLoginInfo()
     {
-        GameRun first = SignedIn();
+        GameRun first = SignedIn("accounts");
         string id = PlayerPrefs.GetString("dranenex_id"), tgt = PlayerPrefs.GetString("dranenex_WTGT");
         Assert.Equal(AccMgr.dranenexUser._dranenex_id, id);
         Assert.StartsWith("TGT-", tgt);
@@ -229,7 +219,7 @@ public class AccountTests
     [Fact]
     public void ARegisteredAccountSignedInWithItsSavedTicketAfterARestartIsBound()
     {
-        GameRun first = SignedIn();
+        GameRun first = SignedIn("accounts");
         string email = Register(first);
         first.Quit();
 
@@ -243,7 +233,7 @@ public class AccountTests
     [Fact]
     public void BindingASocialAccountAnswersWithTheDranenexIdInTheClear()
     {
-        GameRun run = SignedIn();
+        GameRun run = SignedIn("accounts");
         string id = AccMgr.dranenexUser._dranenex_id;
         int result = 0;
         AccMgr.OnBindAccount = (r, code, message) => result = r;
@@ -263,7 +253,7 @@ public class AccountTests
     [Fact]
     public void ForgetPasswordOpensTheResetPage()
     {
-        GameRun run = SignedIn();
+        GameRun run = SignedIn("accounts");
         CityPanel.OpenLogin(false);
 
         Click(run, "CityAccountPanel/LoginUI/btnForgetPwd");
@@ -274,7 +264,7 @@ public class AccountTests
     [Fact]
     public void ThePanelsLogoutForgetsTheUserAndDismissHidesIt()
     {
-        GameRun run = SignedIn();
+        GameRun run = SignedIn("accounts");
 
         CityPanel.Logout();
         Assert.Null(AccMgr.dranenexUser);
@@ -287,8 +277,9 @@ public class AccountTests
     public void TheHuaWeiPanelSignsInWithAnEmail()
     {
         GameRun run = new GameRun(data: "variants/huawei");
+        Assert.True(run.Until(() => ScopeHolder.attr.ContainsKey("android_sdcard_path")));
         Assert.True(StartupScene.Add("huawei"));
-        Assert.True(run.Until(() => run.Launched && run.Logged("Login() - login_type<2>")));
+        Assert.True(run.Until(() => run.Logged("Login() - login_type<2>")));
         string email = Register(run);
         WSForHuaWeiPannel panel = UnityEngine.Object.FindObjectOfType<WSForHuaWeiPannel>();
         panel.OpenLoginWithCheck(true);
@@ -301,6 +292,7 @@ public class AccountTests
 
         Assert.True(run.Until(() => WSForHuaWei.isOpenHuaWei));
         Assert.Equal(email, AccMgr.dranenexUser._dranenex_wsmail);
+        Assert.True(File.Exists(run.PersistentPath + "/sdcard/.dranenex/" + WSAccMgr.androidFileName));
     }
 
     [Fact]
@@ -327,18 +319,18 @@ public class AccountTests
     [Fact]
     public void TheCityItemsCaptionTheirButtonsAndTheQuasaniaOnesRegisterOrLogOut()
     {
-        GameRun run = SignedIn();
+        GameRun run = SignedIn("accounts");
         UnityEngine.Object.FindObjectOfType<CityInfo91ItemCtrl>().Init();
         Assert.Equal("Account center", Text("CityInfo91Item/center91Btn"));
-        CityInfoQUASANIAItemCtrl item = UnityEngine.Object.FindObjectOfType<CityInfoQUASANIAItemCtrl>();
-        QUASANIAManager manager = UnityEngine.Object.FindObjectOfType<QUASANIAManager>();
-        item.Init();
+        UnityEngine.Object.FindObjectOfType<CityInfoQUASANIAItemCtrl>().Init();
 
         Click(run, "CityInfoQUASANIAItem/btn1");
         Assert.Equal("Register", Text("CityInfoQUASANIAItem/btn1"));
         Assert.True(run.Logged("[QUASANIA] registered: True"));
 
-        manager.user.isbind = true;
+        // Registered, the account is bound: the buttons switch and log out.
+        Click(run, "CityInfoQUASANIAItem/btn1");
+        Assert.Equal("Switch account", Text("CityInfoQUASANIAItem/btn1"));
         Click(run, "CityInfoQUASANIAItem/btn2");
         Assert.Equal("Log out", Text("CityInfoQUASANIAItem/btn2"));
         Click(run, "ConfirmBoxBtn2");

@@ -48,7 +48,18 @@ public class GameRun
         if (startup) StartupScene.Load();
     }
 
-    public bool Until(Func<bool> condition, double seconds = 20) { return Engine.RunUntil(condition, seconds); }
+    /// <summary>Runs frames until the condition holds, the app quits or the time is up; true when the condition held.</summary>
+    public bool Until(Func<bool> condition, double seconds = 20)
+    {
+        DateTime end = DateTime.Now.AddSeconds(seconds);
+        while (!condition())
+        {
+            if (Engine.HasQuit || DateTime.Now > end) return false;
+            Engine.Frame();
+            System.Threading.Thread.Sleep(1);
+        }
+        return true;
+    }
 
     /// <summary>Ends the app (its PlayerPrefs are saved), as before a later run with its saved files.</summary>
     public void Quit()
@@ -66,6 +77,18 @@ public class GameRun
     public string[] Lines() { lock (lines) return lines.ToArray(); }
 
     public bool Launched { get { return Logged("[engine] instantiate Game"); } }
+
+    public static bool Shown(string name) { return GameObject.Find(name) != null; }
+
+    /// <summary>A game started and signed in (the account login answered, the loading panel gone), with that scene added.</summary>
+    public static GameRun SignedIn(string scene, Action<string> changeStreamingAssets = null)
+    {
+        GameRun run = new GameRun(changeStreamingAssets);
+        Assert.True(run.Until(() => run.Logged("cmd 100 ") && !Shown("LevelLoadPanel")));
+        Assert.True(StartupScene.Add(scene));
+        Engine.Frame();
+        return run;
+    }
 
     public static string Temp()
     {

@@ -3,11 +3,10 @@
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class GateTests
 {
-    static bool Shown(string name) { return GameObject.Find(name) != null; }
-
     static string Tip() { return GameObject.Find("TipBoxMessage").GetComponent<UILabel>().text; }
 
     [Fact]
@@ -17,7 +16,7 @@ public class GateTests
         Assert.True(first.Until(() => first.Logged("cmd 100 ") && !Shown("LevelLoadPanel")));
         Assert.True(first.Logged("-> {\"state\":-1,"));
         string lid = (string)ScopeHolder.attr["req_auth_key"];
-        Assert.Equal(1, PlayerPrefs.GetInt("uid-" + lid + ".FirstEnterSGame"));
+        Assert.Equal("1", PlayerPrefs.GetString("uid-" + lid + ".FirstEnterSGame"));
         first.Quit();
 
         GameRun later = new GameRun(persistent: first.PersistentPath);

@@ -37,7 +37,6 @@ public class NetClientTests
     {
         GameRun run = new GameRun(startup: false);
         NetClient client = UJNetManager.Instance.Client;
-        client.SendRequest("http://gate.example/", 105, Seid("ACC-WS-78"), true, -105);
         int answeredCmd = 0;
         UJObject answer = null;
         client.AddResponseListener((cmd, param) => { answeredCmd = cmd; answer = param; });

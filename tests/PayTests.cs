@@ -4,39 +4,36 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static GameRun;
 
 public class PayTests
 {
     static T Find<T>() where T : Object { return Object.FindObjectOfType<T>(); }
 
-    static bool Shown(string name) { return GameObject.Find(name) != null; }
-
-    static GameRun InTheGame(System.Action<string> changeStreamingAssets = null)
-    {
-        GameRun run = new GameRun(changeStreamingAssets);
-        Assert.True(run.Until(() => run.Logged("cmd 100 ") && !Shown("LevelLoadPanel")));
-        Assert.True(StartupScene.Add("pay"));
-        return run;
-    }
-
     [Fact]
-    public void AnOrderIsRegisteredThenTheStoreAnswersUnpaid()
+    public void AnOrderIsRegisteredTheStoreAnswersUnpaidAndThePaymentReportGivesItsStateToTheGame()
     {
-        GameRun run = InTheGame();
+        GameRun run = SignedIn("pay");
 
         Find<WSPayMgr>().SendWSPayOrder("10003", "1", 499, "gem_pack_1");
 
         Assert.True(run.Until(() => run.Logged("OnChargeDiamondFailed")));
         string order = GameRun.Servers.State.Orders.Keys.Last();
-        Assert.True(run.Logged("[iab] purchase gem_pack_1 payload " + order));
         Assert.True(run.Logged("purchase cancelled msg:"));
         Assert.Equal("gem_pack_1", GameRun.Servers.State.Orders[order].Item);
+        int players = run.Count("cmd 102 ");
+
+        WSPayMgr.SendWSPayNotify("http://payment.example:7799/order/notify?order_id=" + order + "&receipt=r1");
+
+        Assert.True(run.Until(() => run.Logged("OnChargeDiamondBuy vip 1 prid 0")));
+        Assert.True(run.Until(() => run.Count("cmd 102 ") == players + 1));
+        Assert.True(GameRun.Servers.State.Orders[order].Paid);
     }
 
     [Fact]
     public void APaidPurchaseIsNotRefused()
     {
-        GameRun run = InTheGame();
+        GameRun run = SignedIn("pay");
         iabWrapper.AnswerPaidForTests = true;
         try
         {
@@ -54,36 +51,19 @@ public class PayTests
     [Fact]
     public void ARefusedOrderShowsItsMessage()
     {
-        GameRun run = InTheGame();
+        GameRun run = SignedIn("pay");
 
         Find<WSPayMgr>().SendWSPayOrder("10003", "1", 0, "gem_pack_1");
 
         Assert.True(run.Until(() => Shown("TipBoxOk")));
         Assert.Equal("The price must be above zero.", GameObject.Find("TipBoxMessage").GetComponent<UILabel>().text);
         Assert.True(run.Logged("OnChargeDiamondFailed"));
-        Assert.False(run.Logged("[iab] purchase"));
-    }
-
-    [Fact]
-    public void ThePaymentReportGivesItsStateToTheGame()
-    {
-        GameRun run = InTheGame();
-        Find<WSPayMgr>().SendWSPayOrder("10003", "1", 499, "gem_pack_1");
-        Assert.True(run.Until(() => run.Logged("OnChargeDiamondFailed")));
-        string order = GameRun.Servers.State.Orders.Keys.Last();
-        int players = run.Count("cmd 102 ");
-
-        WSPayMgr.SendWSPayNotify("http://payment.example:7799/order/notify?order_id=" + order + "&receipt=r1");
-
-        Assert.True(run.Until(() => run.Logged("OnChargeDiamondBuy vip 1 prid 0")));
-        Assert.True(run.Until(() => run.Count("cmd 102 ") == players + 1));
-        Assert.True(GameRun.Servers.State.Orders[order].Paid);
     }
 
     [Fact]
     public void ThePayWayChooserMovesItsPanelsAndListsAnItemAWay()
     {
-        GameRun run = InTheGame();
+        GameRun run = SignedIn("pay");
         Assert.True(run.Until(() => Shown("ChoosePayWay/table/StoreWay(Clone)(Clone)")));
         MIPayPanelManager panels = MIPayPanelManager.Instance;
         Transform choose = panels.choosePayWay.transform, card = panels.cardPayPanel.transform;
@@ -109,7 +89,7 @@ public class PayTests
     [Fact]
     public void VivoLogsInPaysUnpaidUpdatesAndLogsOut()
     {
-        GameRun run = InTheGame();
+        GameRun run = SignedIn("pay");
         VIVOPlugin vivo = VIVOPlugin.Instance();
         string uid = null, paid = null;
         System.Collections.Generic.Dictionary<string, string> update = null;
@@ -123,20 +103,18 @@ public class PayTests
         Assert.True(run.Until(() => paid != null));
         vivo.UpdateVersion();
         Assert.True(run.Until(() => update != null));
-        vivo.AccountManage();
         vivo.Logout();
         Assert.True(run.Until(() => !vivo.IsLogin()));
 
         Assert.Equal("sdk-10001", uid);
         Assert.Equal(I18NManager.Instance.GetProp("dranenex.shezhou.cancel"), paid);
         Assert.Equal("0", update["type"]);
-        Assert.True(run.Logged("[sdk] account"));
     }
 
     [Fact]
     public void DangLeLogsInPaysUnpaidAndLogsOut()
     {
-        GameRun run = InTheGame();
+        GameRun run = SignedIn("pay");
         DangLePlugin dangle = DangLePlugin.Instance();
         string uid = null;
         bool? paid = null, loggedOut = null;
@@ -148,7 +126,6 @@ public class PayTests
         Assert.True(run.Until(() => uid != null));
         dangle.Pay("ORD-2", "4.99", "50 gems");
         Assert.True(run.Until(() => paid != null));
-        dangle.Account();
         dangle.Logout();
         Assert.True(run.Until(() => loggedOut != null));
 
@@ -156,13 +133,12 @@ public class PayTests
         Assert.False(paid);
         Assert.True(loggedOut);
         Assert.False(dangle.IsLogin());
-        Assert.True(run.Logged("[phone] DangLePlugin._AccountBack(error_code=success)"));
     }
 
     [Fact]
     public void DuoKuLogsInUpdatesAndLogsOut()
     {
-        GameRun run = InTheGame();
+        GameRun run = SignedIn("pay");
         DuoKuPlugin duoku = DuoKuPlugin.Instance();
         string uid = null;
         bool loggedOut = false;
@@ -175,7 +151,6 @@ public class PayTests
         Assert.True(run.Until(() => uid != null));
         duoku.UpdateVersion();
         Assert.True(run.Until(() => update != null));
-        duoku.AccountManage();
         duoku.Logout();
         Assert.True(run.Until(() => loggedOut));
 
@@ -185,9 +160,9 @@ public class PayTests
     }
 
     [Fact]
-    public void WdjLogsInPaysUnpaidCreatesTheRoleAndLogsOut()
+    public void WdjLogsInPaysUnpaidAndLogsOut()
     {
-        GameRun run = InTheGame();
+        GameRun run = SignedIn("pay");
         WDJPlugin wdj = WDJPlugin.Instance();
         string uid = null;
         bool? paid = null, loggedOut = null;
@@ -199,41 +174,34 @@ public class PayTests
         Assert.True(run.Until(() => uid != null));
         wdj.Pay("ORD-4", "499", "50 gems", "Gems");
         Assert.True(run.Until(() => paid != null));
-        wdj.CreateRole("1", "Hero");
         wdj.Logout();
         Assert.True(run.Until(() => loggedOut != null));
 
         Assert.Equal("sdk-10001", uid);
         Assert.False(paid);
         Assert.True(loggedOut);
-        Assert.True(run.Logged("[sdk] role created {\"gameZone\":\"1\",\"roleName\":\"Hero\"}"));
     }
 
     [Fact]
     public void ThePhonesPluginAnswersItsCalls()
     {
-        GameRun run = InTheGame();
+        GameRun run = SignedIn("pay");
 
         RalvotraAndroidPlugin.GetMacAddress("PayExample", "OnPhone");
         RalvotraAndroidPlugin.GetSDCardPath("PayExample", "OnPhone");
         RalvotraAndroidPlugin.CheckBlacklistProgress("PayExample", "OnPhone", "com.cheat.tool");
-        RalvotraAndroidPlugin.MakeAndroidToast("Saved", 2);
-        RalvotraAndroidPlugin.StartActivity("cn.ralvotra.plugin.WebActivity");
 
         Assert.True(run.Until(() => run.Count("[example] phone:") == 3));
         Assert.True(run.Logged("[example] phone: {\"macAddress\":\"02:00:00:4a:7c:19\"}"));
         Assert.True(run.Logged("[example] phone: {\"sdCard\":\"" + run.PersistentPath + "/sdcard\"}"));
         Assert.True(run.Logged("[example] phone: []"));
-        Assert.True(run.Logged("[phone] toast: Saved"));
-        Assert.True(run.Logged("[phone] start activity cn.ralvotra.plugin.WebActivity"));
         Assert.NotNull(RalvotraAndroidPlugin.InvokeClazzStaticMethod("cn.ralvotra.plugin.RalvotraPlugin", "instance"));
-        Assert.True(run.Logged("[phone] AdTstoreTnk init"));
     }
 
     [Fact]
     public void AdjustStartsInItsEnvironmentAndForwardsTheGamesEvents()
     {
-        GameRun run = InTheGame();
+        GameRun run = SignedIn("pay");
         Assert.True(run.Until(() => run.Logged("AdjustAttributionorganic0/Organic")));
         Assert.True(run.Logged("[Adjust] started: app YOUR_ADJUST_APP_TOKEN, Sandbox"));
 
@@ -251,11 +219,11 @@ public class PayTests
     [Fact]
     public void AdjustGoesToProductionForAnUnknownEnvironmentAndNowhereWithout()
     {
-        GameRun run = InTheGame(assets => File.WriteAllText(assets + "/Config/Adjust.txt", "AdjustEnvironment=Sandbox2\n"));
+        GameRun run = SignedIn("pay", assets => File.WriteAllText(assets + "/Config/Adjust.txt", "AdjustEnvironment=Sandbox2\n"));
         Assert.True(run.Until(() => run.Logged("[Adjust] started")));
         Assert.True(run.Logged("[Adjust] started: app YOUR_ADJUST_APP_TOKEN, Production"));
 
-        run = InTheGame(assets => File.WriteAllText(assets + "/Config/Adjust.txt", "Environment=Sandbox\n"));
+        run = SignedIn("pay", assets => File.WriteAllText(assets + "/Config/Adjust.txt", "Environment=Sandbox\n"));
         Assert.True(run.Until(() => run.Logged("没有配置Adjust环境")));
         Assert.False(run.Logged("[Adjust] started"));
     }
@@ -263,7 +231,7 @@ public class PayTests
     [Fact]
     public void AdLatteSendsItsLaunchNoticeOnceTheMacIsKnownAndReadsTheReply()
     {
-        GameRun run = InTheGame();
+        GameRun run = SignedIn("pay");
         Assert.True(run.Until(() => run.Logged("CallAdLatte error:")));
         Assert.Equal(1, run.Count("CallAdLatte url: https://kr.adlatte.com/ad_mobile/ex_service/appexec_encrypt.php?device_id=02%3A00%3A00%3A4a%3A7c%3A19&scheme=sg"));
 

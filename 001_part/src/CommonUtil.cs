@@ -19,19 +19,17 @@ public class CommonUtil
     /// </summary>
     public delegate void ChangeUIEventCallBack(int callBackCMD, object sender, ChangeUIEventArgs args, out bool destoryCallBack, out bool closePanel, ChangeUIEventArgs attr);
 
-    private static Dictionary<string, string> assetBundleNames = new Dictionary<string, string>();
-
     public static void Quit()
     {
         Application.Quit();
     }
 
     /// <summary>
-    /// Names the bundle that holds the assets of a kind ("config", "resource", "game").
+    /// Names the bundle that holds the assets of a kind ("config", "resource", "game"); nothing in
+    /// these parts asks for the name again, so it is not kept.
     /// </summary>
     public static void SetAssetBundleName(string key, string bundleName)
     {
-        assetBundleNames[key] = bundleName;
     }
 
     /// <summary>

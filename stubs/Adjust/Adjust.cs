@@ -1,4 +1,4 @@
-// Stand-in for the attribution service's Unity SDK (com.adjust.sdk): start records the config and,
+// Stand-in for the attribution service's Unity SDK (com.adjust.sdk): start logs the config and,
 // on the next frame, reports an attribution to its delegate; trackEvent logs the event.
 // Nothing leaves this machine.
 using System;
@@ -12,11 +12,8 @@ namespace com.adjust.sdk
 
     public class Adjust
     {
-        public static AdjustConfig config { get; private set; }
-
         public static void start(AdjustConfig adjustConfig)
         {
-            config = adjustConfig;
             Debug.Log("[Adjust] started: app " + adjustConfig.appToken + ", " + adjustConfig.environment);
             if (adjustConfig.attributionChangedDelegate != null)
             {

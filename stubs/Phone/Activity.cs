@@ -1,17 +1,21 @@
 // Stand-in for the phone's Java side: the game's Android activity, with its package info and the
 // channel SDK calls the plug-in scripts make on it. The SDKs answer as their Java side does, by
 // UnitySendMessage on a later frame, to the gameObject and method named in the call's JSON, or
-// to those its Login named: a login succeeds for the phone's SDK account (sdkUid), a payment
-// answers unpaid, as no store is here.
+// to those that the same SDK's Login named: a login succeeds for the phone's SDK account (sdkUid),
+// a payment answers unpaid, as no store is here. A channel's app holds one SDK; here the game's
+// plug-in script that makes a call tells whose SDK it is.
+using System.Collections.Generic;
+using System.Diagnostics;
 using LitJson;
 using UnityEngine;
+using Debug = UnityEngine.Debug;
 
 namespace Phone
 {
     public class Activity
     {
         static Activity current;
-        JsonData loginCall = new JsonData();
+        readonly Dictionary<string, JsonData> loginCalls = new Dictionary<string, JsonData>();
 
         internal static Activity Current { get { return current ?? (current = new Activity()); } }
 
@@ -28,9 +32,22 @@ namespace Phone
             return null;
         }
 
+        // The plug-in script that calls: the first game script on the stack.
+        static string Sdk()
+        {
+            foreach (StackFrame frame in new StackTrace().GetFrames())
+            {
+                System.Type type = frame.GetMethod() == null ? null : frame.GetMethod().DeclaringType;
+                if (type != null && typeof(MonoBehaviour).IsAssignableFrom(type) && type.Assembly != typeof(MonoBehaviour).Assembly) return type.Name;
+            }
+            return "";
+        }
+
         void Answer(string what, string json, string answer, params string[] callbackKeys)
         {
             JsonData data = string.IsNullOrEmpty(json) ? new JsonData() : JsonMapper.ToObject(json);
+            JsonData loginCall;
+            if (!loginCalls.TryGetValue(Sdk(), out loginCall)) loginCall = new JsonData();
             string gameObject = Read(data, "gameObject") ?? Read(loginCall, "gameObject");
             string callback = Read(data, callbackKeys) ?? Read(loginCall, callbackKeys);
             Debug.Log("[sdk] " + what + " " + json);
@@ -40,7 +57,7 @@ namespace Phone
 
         public void Login(string json)
         {
-            loginCall = JsonMapper.ToObject(json);
+            loginCalls[Sdk()] = JsonMapper.ToObject(json);
             Answer("login", json, "error_code=success&uid=" + Device.Get("sdkUid"), "callBack", "callBackLogin", "loginCallBack");
         }
 

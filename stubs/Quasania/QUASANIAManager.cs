@@ -1,6 +1,6 @@
 // Stand-in for the publisher's account sign-in SDK (QUASANIAManager), whose screens and requests
-// are not here: a login or register completes at once for the phone's guest account and calls
-// loginCallback when one is set.
+// are not here: a login or register completes at once for the phone's guest account (a register
+// binds it) and calls loginCallback when one is set.
 using System;
 using System.IO;
 using UnityEngine;
@@ -20,7 +20,12 @@ public class QUASANIAManager : MonoBehaviour
 
     public void OpenLogin(bool showBackBtn = false) { Complete("login"); }
 
-    public void OpenRegister() { Complete("register"); }
+    /// <summary>A register binds the account.</summary>
+    public void OpenRegister()
+    {
+        user.isbind = true;
+        Complete("register");
+    }
 
     public void Logout()
     {

@@ -31,7 +31,7 @@ public class GameServer
             {
                 case 105: return LoginGate(data);
                 case 100: return LoginAccount(data);
-                case 102: return PlayerInfo(data, scope);
+                case 102: return PlayerInfo(data);
                 case 106: return Agreement(scope);
                 case 1099: return Token(data);
                 case 3301: return BindEmail(data, scope);
@@ -74,7 +74,7 @@ public class GameServer
     /// The player of the account id, or, while the client has none, of its login id (an account is
     /// made for a login id the server has not seen: the client logs in to the game server).
     /// </summary>
-    JsonObject PlayerInfo(JsonNode data, JsonNode scope)
+    JsonObject PlayerInfo(JsonNode data)
     {
         long aid = data != null && data["aid"] != null ? (long)data["aid"] : -1;
         string uid = Text(data, "uid");
@@ -91,7 +91,7 @@ public class GameServer
         return new JsonObject
         {
             ["state"] = 1, ["aid"] = aid, ["name"] = "Commander" + aid, ["citylevel"] = 3, ["cityid"] = aid * 10 + 1,
-            ["serverid"] = 1, ["servername"] = "Server 1", ["vip"] = 0, ["gold"] = 500, ["diamond"] = 20
+            ["serverid"] = 1, ["servername"] = "Server 1"
         };
     }
 

@@ -5,9 +5,7 @@ using System.Text.Json.Nodes;
 
 public class PayOrder
 {
-    public string User { get; set; }
     public string Item { get; set; }
-    public double Price { get; set; }
     public bool Paid { get; set; }
 }
 
@@ -41,7 +39,7 @@ public class PaymentServer
         if (price <= 0) return new JsonObject { ["state_code"] = 0, ["message"] = "The price must be above zero." };
         if (item.Length == 0) return new JsonObject { ["state_code"] = 0, ["message"] = "The order names no item." };
         string id = "ORD-" + state.NewId();
-        state.Orders[id] = new PayOrder { User = order["user_id"]?.ToString(), Item = item, Price = price };
+        state.Orders[id] = new PayOrder { Item = item };
         state.Save();
         return new JsonObject { ["state_code"] = 1, ["order_id"] = id, ["message"] = "Order registered." };
     }

@@ -72,8 +72,6 @@ namespace UnityEngine
     {
         public AndroidJavaClass(string className) : base(className, true) { }
 
-        public void CallStatic(string methodName, params object[] args) { Invoke(null, BindingFlags.Static, methodName, args, typeof(void)); }
-
         public T CallStatic<T>(string methodName, params object[] args) { return (T)Invoke(null, BindingFlags.Static, methodName, args, typeof(T)); }
 
         public T GetStatic<T>(string fieldName) { return (T)Read(null, BindingFlags.Static, fieldName, typeof(T)); }

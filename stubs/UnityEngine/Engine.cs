@@ -5,7 +5,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Threading;
 
 using Phone;
 
@@ -158,19 +157,6 @@ namespace UnityEngine
                 System.Reflection.MethodInfo m = Messages.Find(b.GetType(), "OnLevelWasLoaded", new[] { typeof(int) });
                 if (m != null) Messages.Invoke(b, m, new object[] { level });
             }
-        }
-
-        /// <summary>Runs frames until the condition holds, the app quits or the time is up; true when the condition held.</summary>
-        public static bool RunUntil(Func<bool> condition, double seconds = 30)
-        {
-            DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!condition())
-            {
-                if (HasQuit || DateTime.Now > end) return false;
-                Frame();
-                Thread.Sleep(1);
-            }
-            return true;
         }
 
         internal static void Wake(Behaviour b)

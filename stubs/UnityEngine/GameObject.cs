@@ -14,8 +14,6 @@ namespace UnityEngine
         bool m_Active = true;
         readonly Transform m_Transform;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false) { }
 
         internal GameObject(string name, bool asset)

@@ -37,8 +37,6 @@ namespace UnityEngine
 
         public static void Destroy(Object obj) { Engine.Destroy(obj, false); }
 
-        public static void Destroy(Object obj, float t) { Engine.Destroy(obj, false); }
-
         public static void DestroyImmediate(Object obj) { Engine.Destroy(obj, true); }
 
         /// <summary>The object (a script's object) and the root that holds it outlive a scene load.</summary>

@@ -31,12 +31,6 @@ namespace UnityEngine
 
         public static void SetString(string key, string value) { prefs[key] = value; }
 
-        public static int GetInt(string key, int defaultValue = 0)
-        {
-            int value;
-            return int.TryParse(GetString(key), out value) ? value : defaultValue;
-        }
-
         public static void SetInt(string key, int value) { prefs[key] = value.ToString(); }
     }
 }

@@ -31,8 +31,6 @@ namespace UnityEngine
 
         public bool isDone { get { return task.IsCompleted; } }
 
-        public float progress { get { return isDone ? 1f : 0f; } }
-
         void Fetch()
         {
             try

@@ -57,11 +57,6 @@ namespace UJNet.Data
             data[key] = value;
         }
 
-        public void PutFloat(string key, float value)
-        {
-            data[key] = (double)value;
-        }
-
         public void PutUtfString(string key, string value)
         {
             data[key] = value == null ? null : new JsonData(value);
@@ -106,11 +101,6 @@ namespace UJNet.Data
         {
             JsonData value = Value(key);
             return value != null && value.IsArray ? new UJArray(value) : null;
-        }
-
-        public override string ToString()
-        {
-            return data.ToJson();
         }
     }
 }
