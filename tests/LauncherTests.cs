@@ -86,9 +86,8 @@ public class LauncherTests
         try
         {
             new UJNet.NetClient().HttpGet("http://gate.example/", null, 1);
-            System.Threading.Tasks.Task<TcpClient> accepted = proxy.AcceptTcpClientAsync();
-            Assert.True(accepted.Wait(5000));
-            using (TcpClient held = accepted.Result)
+            Assert.True(SpinWait.SpinUntil(proxy.Pending, 5000));
+            using (TcpClient held = proxy.AcceptTcpClient())
             {
                 Thread.Sleep(100);
                 Assert.False(Program.Quiet(0.05));
