@@ -36,9 +36,9 @@ public class AccountRuleTests
         user.parseSpUser(JsonMapper.ToObject("{\"s\":[{\"spUserType\":2,\"spUserId\":\"fb-1\",\"spUserName\":\"Hero\"}]}")["s"]);
         Assert.Equal("fb-1", user.getSpUserByType("2").sp_userId);
 
-        user.parseSpUser(JsonMapper.ToObject("{\"s\":\"[{\\\"spUserType\\\":3,\\\"spUserId\\\":\\\"g-7\\\",\\\"spUserName\\\":\\\"Ann\\\"}]\"}")["s"]);
+        user.parseSpUser(JsonMapper.ToObject("{\"s\":\"[{\\\"spUserType\\\":3,\\\"spUserId\\\":\\\"g-7\\\",\\\"spUserName\\\":\\\"Änn 李\\\"}]\"}")["s"]);
         Assert.Equal("g-7", user.getSpUserByType("3").sp_userId);
-        Assert.Equal("Ann", user.getSpUserByType("3").sp_username);
+        Assert.Equal("Änn 李", user.getSpUserByType("3").sp_username);
         Assert.Null(user.getSpUserByType("2"));
     }
 }

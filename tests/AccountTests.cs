@@ -108,6 +108,8 @@ public class AccountTests
         Fill("CityAccountPanel/RegisterUI", "retypePassword", "secret1");
         Click(run, "CityAccountPanel/RegisterUI/btnRegister");
         Assert.True(run.Until(() => Text("TipBoxMessage") == I18NManager.Instance.GetProp("dranenex.acc.register.ok")));
+        // The password goes in the request's body, not in its url.
+        Assert.Contains(run.Lines(), l => l.StartsWith("[servers] POST sso.example/sso/service/registerAccount") && !l.Contains("password"));
         Click(run, "TipBoxOk");
         Assert.Equal("Account: " + email, Text("AccInfoUI/accInfo"));
         Assert.Equal("Change password", Text("AccInfoUI/btnModify"));
@@ -311,7 +313,7 @@ public class AccountTests
         agreement.SendRequestText();
 
         Assert.True(run.Until(() => Text("UserAgreementPanel/title") == "User agreement"));
-        Assert.Equal("2. Keep your account to yourself.", Text("UserAgreementPanel/table/AgreementContent(Clone)(Clone)/Line1"));
+        Assert.Equal("2. Keep your account to yourself.", Text("UserAgreementPanel/table/AgreementContent(Clone)/Line1"));
         Click(run, "UserAgreementPanel/closeBtn");
         Assert.False(Shown("UserAgreementPanel"));
     }

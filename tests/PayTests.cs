@@ -64,8 +64,9 @@ public class PayTests
     public void ThePayWayChooserMovesItsPanelsAndListsAnItemAWay()
     {
         GameRun run = SignedIn("pay");
-        Assert.True(run.Until(() => Shown("ChoosePayWay/table/StoreWay(Clone)(Clone)")));
+        Assert.True(run.Until(() => Shown("ChoosePayWay/table/StoreWay(Clone)")));
         MIPayPanelManager panels = MIPayPanelManager.Instance;
+        Assert.All(UnityEngine.Object.FindObjectsOfType(typeof(PayWayItemCtrl)), item => Assert.Same(panels.choosePayWay.table.transform, ((PayWayItemCtrl)item).transform.parent));
         Transform choose = panels.choosePayWay.transform, card = panels.cardPayPanel.transform;
 
         panels.ShowCardPayPanel();

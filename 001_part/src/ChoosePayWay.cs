@@ -14,11 +14,10 @@ public class ChoosePayWay : MonoBehaviour {
 		btnText.text = I18NManager.Instance.GetProp("pay.panel.back");
 		UIEventListener.Get(backBtn).onClick = OnBackBtnPress;
 		for(int i = 0; i < itemPrefab.Length; i ++){
-			PayWayItemCtrl itemCtrl = Instantiate(itemPrefab[i])as PayWayItemCtrl;
+			PayWayItemCtrl itemCtrl = NGUITools.AddChild(table.gameObject, itemPrefab[i].gameObject).GetComponent<PayWayItemCtrl>();
 			// The array index becomes payWayType, so prefab order fixes each item's type.
 			itemCtrl.payWayType = i;
 			itemCtrl.Init();
-			NGUITools.AddChild(table.gameObject, itemCtrl.gameObject);
 		}
 		// Lay out once, after every item has been added to the table.
 		table.Reposition();

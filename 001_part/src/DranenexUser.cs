@@ -200,7 +200,7 @@ public class DranenexUser {
                 json = json.Substring(1);
                 json = json.Substring(0, json.Length - 1);
             }
-            json = json.Replace("\\", "");
+            json = System.Text.RegularExpressions.Regex.Unescape(json);
 
             Debug.Log("parsed spUser json:\n " + json);
 
@@ -433,18 +433,20 @@ public class DranenexUser {
             json["dranenex_promptData"] = item._dranenex_promptData;
             json["dranenex_wsPassword"] = item._dranenex_wsPassword;//密码
 
-            StreamWriter sw = File.CreateText(filePath);
-            if (sw == null) {
-                return false;
+            using (StreamWriter sw = File.CreateText(filePath)) {
+                if (sw == null) {
+                    return false;
+                }
+                sw.WriteLine(json.ToJson());
+                sw.Close();
+                sw.Dispose();
             }
-            sw.WriteLine(json.ToJson());
-            sw.Close();
-            sw.Dispose();
 
             Debug.Log("Save WsitoneUser finsh!!");
         }
         catch (System.Exception ex) {
             Debug.Log(ex.ToString());
+            return false;
         }
 
         return true;

@@ -40,6 +40,8 @@ public class GateManager : GateEntry
 	
 	public override void Init()
 	{
+		LoadButtonText();
+		client = UJNetManager.Instance.Client;
 		if (needCheckAcc == false)
 		{
 			ScopeHolder.attr["account_id"] = -1;

@@ -25,6 +25,7 @@ public class GateManager4TWMIOS : GateEntry
 	
 	public override void Init()
 	{	
+		LoadButtonText();
 		client = UJNetManager.Instance.Client;
 		client.AddResponseListener(OnResponse);
 		// Clears the client's existing HTTP error handlers before adding this one, so only this

@@ -22,7 +22,7 @@ public class GateManagerHUAWEI : GateEntry
 		// assigned to it is returned instead.
 		if(null == gateManagerHuaWei)
 		{
-            gateManagerHuaWei = new GateManagerHUAWEI ();
+            gateManagerHuaWei = new GameObject("GateManagerHUAWEI").AddComponent<GateManagerHUAWEI>();
 		}
 		return gateManagerHuaWei;
 	}

@@ -101,12 +101,11 @@ public class UserAgreementPanelCtrl : MonoBehaviour
             contentText = data.GetUtfString("content");
             titleText = data.GetUtfString("subject");
         }
-        GameObject obj = Instantiate(content) as GameObject;
-        obj.GetComponent<UserAgreementContent>().SplitText(contentText);//分离字符
-        // The new item is built before the old ones are cleared and attached after, so the table
-        // ends up holding only this one item.
+        // The old items are cleared before the new one is added, so the table ends up holding only
+        // this one item.
         Clear();
-        NGUITools.AddChild(table.gameObject, obj);
+        GameObject obj = NGUITools.AddChild(table.gameObject, content);
+        obj.GetComponent<UserAgreementContent>().SplitText(contentText);//分离字符
         ShowPanel();
     }
     /// <summary>

@@ -295,7 +295,7 @@ public class WSAccMgr : MonoBehaviour
 		paratable["version"] = dranenexUser._dranenex_version;
 		paratable["source_area"] = dranenexUser._dranenex_source_area;
         Debug.Log("Register" + email);
-		client.HttpGet(GetSSOUrl(registerPath), paratable, (int)WSProtocolCode.WS_Register, true);
+		client.HttpPost(GetSSOUrl(registerPath), CommonUtil.Dic2QueryStr(paratable), (int)WSProtocolCode.WS_Register, true);
 	}
 
 	/// <summary>

@@ -58,6 +58,7 @@ public class WSAccountPanel : MonoBehaviour
         // result.
         accMgr.OnLogin = OnLogin;
         accMgr.Login(2, true);
+        loginUI.btnBack.transform.localScale = showBackBtn ? Vector3.one : Vector3.zero;
     }
 
     /// <summary>显示注册界面 </summary>

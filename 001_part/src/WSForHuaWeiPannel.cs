@@ -54,7 +54,7 @@ public class WSForHuaWeiPannel : MonoBehaviour
         {
             loginUI.email.text = accMgr.dranenexUser._dranenex_wsmail;
         }
-        // Unlike OpenLogin, this leaves the back button's scale as it was.
+        // OpenLoginWithCheck sets the back button's scale once this has run.
         loginUI.gameObject.SetActive(true);
     }
     /// <summary>检查登录，成功后在OnLogin中显示登录界面并填充数据 </summary>
@@ -65,6 +65,7 @@ public class WSForHuaWeiPannel : MonoBehaviour
         // which screen opens.
         accMgr.OnLogin = OnLogin;
 		accMgr.Login(2, true);
+        loginUI.btnBack.transform.localScale = showBackBtn ? Vector3.one : Vector3.zero;
     }
 
     /// <summary>显示注册界面 </summary>
