@@ -65,6 +65,36 @@ public class LauncherTests
     }
 
     [Fact]
+    public void APackWithNoBundleToLoadFailsTheLoad()
+    {
+        GameRun run = new GameRun(assets =>
+        {
+            File.WriteAllText(assets + "/Config/update_cfg.txt", "update.enable=false\nupdateserver.update.url=http://update.example/res/android/\n");
+            File.WriteAllText(assets + "/Config/load.xml", "<AssetsLoader><Node PackName=\"Resources_None\" Type=\"Bundle\" /></AssetsLoader>");
+        });
+        bool failed = false;
+        PackUpdater.LoadManager.Instance.OnLoadFailed += () => failed = true;
+
+        Assert.True(run.Until(() => failed));
+        Assert.True(run.Logged("We can't found Resources_None.assetbundle"));
+    }
+
+    [Fact]
+    public void ALocalBundleListThatCantBeReadIsShownAndItsOkQuits()
+    {
+        string saved = GameRun.Temp();
+        Directory.CreateDirectory(saved + "/Config");
+        File.WriteAllText(saved + "/Config/version.txt", "Version=1.0.0\n");
+        GameRun run = new GameRun(assets => File.WriteAllText(assets + "/Config/update_cfg.txt",
+            "update.enable=false\nupdateserver.update.url=http://update.example/res/android/\n"), persistent: saved);
+
+        Assert.True(run.Until(() => Engine.ScreenText.Contains("Couldn't open file " + saved + "/Config/bundle_version.txt")));
+        Engine.Press("确定");
+        Assert.True(run.Until(() => Engine.HasQuit));
+        Assert.False(run.Launched);
+    }
+
+    [Fact]
     public void AMissingGameConfigQuitsTheApp()
     {
         GameRun run = new GameRun(assets => File.Delete(assets + "/Config/game_cfg.txt"));

@@ -35,6 +35,34 @@ public class LoaderTests
     }
 
     [Fact]
+    public void AnAsyncResourceLoadWaitsForItsBundleToLoad()
+    {
+        GameRun run = new GameRun();
+        Assert.True(run.Until(() => run.Launched));
+        // The bundle's file is a pipe: its read ends once the test writes it.
+        string bundle = run.PersistentPath + "/Res/Resources_Event.assetbundle";
+        File.Delete(bundle);
+        System.Diagnostics.Process.Start("mkfifo", bundle).WaitForExit();
+        string error = "none";
+        UnityEngine.Object asset = null;
+
+        ResourceManager.Instance.Load("Resources_Event", "EventBoard", (name, resource, obj, p1, p2, err) => { asset = obj; error = err; });
+        try
+        {
+            for (int i = 0; i < 3; i++) UnityEngine.Engine.Frame();
+            Assert.Equal("none", error);
+        }
+        finally
+        {
+            File.WriteAllText(bundle, "EventBoard\n");
+        }
+
+        Assert.True(run.Until(() => error != "none"));
+        Assert.Null(error);
+        Assert.Equal("EventBoard", asset.name);
+    }
+
+    [Fact]
     public void AssetPathsStartAtTheAssetsFolder()
     {
         Assert.Equal("Assets/UI/Atlas.mat", UIDefaultMaterialLoader.DataPathToAssetPath("/home/dev/game/Assets/UI/Atlas.mat"));

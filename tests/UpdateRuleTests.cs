@@ -39,21 +39,33 @@ public class UpdateRuleTests
     }
 
     [Fact]
-    public void TheDownloaderRejectsAFileNameLeavingItsFolder()
+    public void TheDownloaderFailsAFileNameLeavingItsFolderOrAFileItCantOpen()
     {
         GameRun run = new GameRun();
         Assert.True(run.Until(() => run.Logged("/Config/i18.txt")));
         string dir = GameRun.Temp() + "/ResTemp/";
         int flag = 0;
-        ManualResetEventSlim answered = new ManualResetEventSlim();
+        string message = null;
+        AutoResetEvent answered = new AutoResetEvent(false);
         DbDownLoad downloader = new DbDownLoad();
         downloader.Init(1, dir);
-        downloader.AddListener((id, progress, f, error) => { flag = f; answered.Set(); });
+        downloader.AddListener((id, progress, f, error) => { flag = f; message = error; answered.Set(); });
 
         downloader.DownLoad(1, "http://update.example/res/android/", "../Resources_Font.assetbundle");
 
-        Assert.True(answered.Wait(10000));
+        Assert.True(answered.WaitOne(10000));
         Assert.Equal((int)DbDownLoad.Flagnum.No, flag);
         Assert.False(File.Exists(dir + "../Resources_Font.assetbundle"));
+
+        downloader = new DbDownLoad();
+        downloader.Init(1, dir);
+        downloader.AddListener((id, progress, f, error) => { flag = f; message = error; answered.Set(); });
+        using (new FileStream(dir + "Resources_Font.assetbundle", FileMode.Create, FileAccess.Write, FileShare.None))
+        {
+            downloader.DownLoad(2, "http://update.example/res/android/", "Resources_Font.assetbundle");
+            Assert.True(answered.WaitOne(10000));
+        }
+        Assert.Equal((int)DbDownLoad.Flagnum.No, flag);
+        Assert.StartsWith("文件<Resources_Font.assetbundle>", message);
     }
 }

@@ -27,17 +27,30 @@ public class UpdateTests
     }
 
     [Fact]
-    public void APartialDownloadLeftInResTempIsResumed()
+    public void APartialDownloadLeftInResTempIsResumedAndALongerOneIsDownloadedWhole()
     {
         string saved = GameRun.Temp();
         Directory.CreateDirectory(saved + "/ResTemp");
         File.WriteAllText(saved + "/ResTemp/Resources_Font.assetbundle", Read(Server + "Resources_Font.assetbundle").Substring(0, 5));
+        File.WriteAllText(saved + "/ResTemp/Resources_Event.assetbundle", Read(Server + "Resources_Event.assetbundle") + "StaleTail\n");
 
         GameRun run = new GameRun(persistent: saved);
 
         Assert.True(run.Until(() => run.Launched));
         Assert.True(run.Logged("Resources_Font.assetbundle?db=") && run.Logged("Range: bytes=5-"));
         Assert.Equal(Read(Server + "Resources_Font.assetbundle"), Read(saved + "/Res/Resources_Font.assetbundle"));
+        Assert.Equal(Read(Server + "Resources_Event.assetbundle"), Read(saved + "/Res/Resources_Event.assetbundle"));
+    }
+
+    [Fact]
+    public void AServerFileListThatCantBeReadFailsTheUpdateAndRecordsNoVersion()
+    {
+        GameRun run = new GameRun(assets => File.WriteAllText(assets + "/Config/update_cfg.txt",
+            "update.enable=true\nupdateserver.update.url=http://update.example/res/nolist/\n"));
+
+        Assert.True(run.Until(() => Engine.ScreenText.Contains("Load server file list failed!")));
+        Assert.Equal("Version=1.0.0\n", Read(run.PersistentPath + "/Config/version.txt"));
+        Assert.False(run.Launched);
     }
 
     [Fact]
@@ -123,6 +136,20 @@ public class UpdateTests
         Engine.Press("重新下载");
         Assert.True(run.Until(() => run.Count("[servers] GET update.example/res/broken/server_update.txt") == 2));
         Assert.False(run.Launched);
+    }
+
+    [Fact]
+    public void ClosingAMessageShownOverAnotherLetsTheGameRunAgain()
+    {
+        GameRun run = new GameRun(startup: false);
+        UpdateMsgBox.Instance.Show("first");
+        UpdateMsgBox.Instance.Show("second");
+        Assert.True(run.Until(() => Engine.ScreenText.Contains("second")));
+        Assert.Equal(0f, Time.timeScale);
+
+        Engine.Press("确定");
+        Assert.True(run.Until(() => !Engine.ScreenText.Contains("[window]")));
+        Assert.Equal(1f, Time.timeScale);
     }
 
     [Fact]

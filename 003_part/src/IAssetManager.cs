@@ -50,9 +50,16 @@ public class AssetManager
 }
 
 /// <summary>
-/// Derives from YieldInstruction so a coroutine can yield on a load and resume when isDone is true.
+/// A coroutine can yield on a load and resume when isDone is true: the engine runs a yielded
+/// IEnumerator as a nested coroutine, which keeps waiting while MoveNext is true.
 /// </summary>
-public abstract class AsyncWork : YieldInstruction {
+public abstract class AsyncWork : YieldInstruction, System.Collections.IEnumerator {
     public abstract bool isDone { get; }
     public abstract float progress { get; }
+
+    public object Current { get { return null; } }
+
+    public bool MoveNext() { return !isDone; }
+
+    public void Reset() { }
 }

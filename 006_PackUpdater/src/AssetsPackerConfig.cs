@@ -18,6 +18,7 @@ public class AssetsPackerConfig
             filelist.Add("Assets/" + sr.ReadLine());
             count++;
         }
+        sr.Close();
     }
 
     public string[] ToArray()

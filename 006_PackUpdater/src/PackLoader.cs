@@ -121,6 +121,8 @@ public class PackLoader : MonoBehaviour
 			else
 			{
 				Debug.LogError("We can't found " + node.PackName + EXTEND_PLAYER);
+				if (OnLoadFailed != null)
+					OnLoadFailed();
 			}
 			LocalLog("End LoadScene: " + node.PackName);
 		}
@@ -135,6 +137,8 @@ public class PackLoader : MonoBehaviour
 			else
 			{
 				Debug.LogError("We can't found " + node.PackName + EXTEND_ASSET_BUNDLE);
+				if (OnLoadFailed != null)
+					OnLoadFailed();
 			}
 			LocalLog("End LoadAssetBundle: " + node.PackName);
 		}
@@ -155,6 +159,8 @@ public class PackLoader : MonoBehaviour
 			else
 			{
 				Debug.LogError("We can't found " + asset);
+				if (OnLoadFailed != null)
+					OnLoadFailed();
 			}
 		}
 		else if (node.Type.Equals("Assembly"))
@@ -168,6 +174,8 @@ public class PackLoader : MonoBehaviour
 			else
 			{
 				Debug.LogError("We can't found " + node.PackName + EXTEND_ASSET_BUNDLE);
+				if (OnLoadFailed != null)
+					OnLoadFailed();
 			}
 			LocalLog("End LoadAssembly: " + node.PackName);
 		}

@@ -134,8 +134,7 @@ public class UpdateMsgBox : MonoBehaviour
         if (GUI.Button(new Rect(this.windowRect.width / 3, this.windowRect.height-74, this.windowRect.width / 3, 64), m_button))
         {
             WindowSwitch = false;
-            // Restores the time scale saved when the message was shown; showing twice before
-            // closing saves zero and leaves the game paused.
+            // Restores the time scale saved when the first message was shown.
             Time.timeScale = m_OldTimeScale;
 
             if (OnOkPressed != null)
@@ -186,6 +185,7 @@ public class UpdateMsgBox : MonoBehaviour
         this._isNotUpdate = false;
         this._versionUpdate = true;
         this.OnClickDown = onPress;
+        this.OnClickGoon = null;
     }
 
     /// <summary>
@@ -203,7 +203,11 @@ public class UpdateMsgBox : MonoBehaviour
     float m_OldTimeScale = 1.0f;
     public void Show(string msg, string title, string btn)
     {
-        m_OldTimeScale = Time.timeScale;
+        // A message shown while another is open keeps the time scale saved by the first.
+        if (!WindowSwitch)
+        {
+            m_OldTimeScale = Time.timeScale;
+        }
         // Pauses the game while the message is open; WindowContain restores it.
         Time.timeScale = 0;
 

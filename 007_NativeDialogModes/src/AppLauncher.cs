@@ -53,7 +53,7 @@ public class AppLauncher : MonoBehaviour {
     bool inited = false;
 
     void Start() {
-        DebugManager.SetConfigBeforeInit(BuglyAppIDForAndroid, string.Empty, false);
+        DebugManager.SetConfigBeforeInit(Application.platform == RuntimePlatform.IPhonePlayer ? BuglyAppIDForIOS : BuglyAppIDForAndroid, string.Empty, false);
 
         UIRootObj = GameObject.Find("UI Root");
 
@@ -121,9 +121,12 @@ public class AppLauncher : MonoBehaviour {
     }
 
     void OnLoadBundleVersionConfigCompleted(bool bSuccessed, string error) {
-        // On failure the game is never loaded and the error is ignored.
+        // On failure the game is never loaded: the error is shown and its OK quits.
         if (bSuccessed) {
             LoadManager.Instance.LoadGame();
+        }
+        else {
+            UpdateMsgBox.Instance.Show(error, CommonUtil.Quit);
         }
     }
 

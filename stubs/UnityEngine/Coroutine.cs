@@ -1,10 +1,10 @@
 // Stand-in for the game engine (UnityEngine.Coroutine). A coroutine runs at once to its first
-// yield, then resumes once a frame after the Updates: after a null or a number at the next frame,
-// after a WWW, a Coroutine or any yield instruction with isDone once that is done.
+// yield, then resumes once a frame after the Updates: after a null, a number or any other object
+// at the next frame, after a WWW or a Coroutine once that is done, after a yielded IEnumerator
+// once its MoveNext, called once a frame as a nested coroutine, gives false.
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -52,8 +52,8 @@ namespace UnityEngine
             if (waitFor == null || waitFor is ValueType) return true;
             if (waitFor is WWW) return ((WWW)waitFor).Observe();
             if (waitFor is Coroutine) return ((Coroutine)waitFor).done;
-            PropertyInfo isDone = waitFor.GetType().GetProperty("isDone", typeof(bool));
-            return isDone == null || (bool)isDone.GetValue(waitFor);
+            IEnumerator nested = waitFor as IEnumerator;
+            return nested == null || !nested.MoveNext();
         }
 
         internal static void Tick()

@@ -86,28 +86,29 @@ namespace PackUpdater
             task.DownFun += SimpleDownload;
             task.ParamObj = new DownLoadData() { Id = id, UrlPath = urlPath, FileName = fileName };
             var count = 0;
-            // The count check and the add below are separate locks, so two callers can both see
-            // room and briefly exceed the thread limit.
-            lock (_threadLock)
+            // The count check and the add or the queueing below hold the queue lock, which a worker
+            // also holds while it finds the queue empty and leaves the pool, so a queued task
+            // always has a worker to take it.
+            lock (_queueLock)
             {
-                count = _threadPool.Count;
-            }
-            if (count < _maxThreadCount)
-            {
-                var thread = new System.Threading.Thread(ThreadStartFun) { Name = "下载线程：" + id};
-
-
-                var downthread = new DownThread() { task = task, thread = thread };
                 lock (_threadLock)
                 {
-                    _threadPool.Add(downthread);
+                    count = _threadPool.Count;
                 }
-                thread.Start(downthread);
+                if (count < _maxThreadCount)
+                {
+                    var thread = new System.Threading.Thread(ThreadStartFun) { Name = "下载线程：" + id};
 
-            }
-            else
-            {
-                lock (_queueLock)
+
+                    var downthread = new DownThread() { task = task, thread = thread };
+                    lock (_threadLock)
+                    {
+                        _threadPool.Add(downthread);
+                    }
+                    thread.Start(downthread);
+
+                }
+                else
                 {
                     _downsQueue.Enqueue(task);
                 }
@@ -132,9 +133,14 @@ namespace PackUpdater
                         {
                             task = _downsQueue.Dequeue();
                         }
+                        else
+                        {
+                            lock (_threadLock)
+                            {
+                                _threadPool.Remove(threadObj);
+                            }
+                        }
                     }
-                    // A new thread is only started by DownLoad, so tasks queued after all workers
-                    // exit sit until the next DownLoad call.
                     System.Threading.Thread.Sleep(10);
                 }
             }
@@ -241,25 +247,25 @@ namespace PackUpdater
             // length, i.e. the expected final size.
             long totalLength1 = 0;
             FileStream writer = null;
-            // Both branches open the same way; only the resume flag decides whether the existing
-            // length counts as the offset.
-            if (bUseContinue && File.Exists(savePath))
-            {
-                writer = new FileStream(savePath, FileMode.OpenOrCreate, FileAccess.Write);
-                totalLength = writer.Length;
-                currentLength = writer.Length;
-                
-            }
-            else
-            {
-                writer = new FileStream(savePath, FileMode.OpenOrCreate, FileAccess.Write);
-                totalLength = 0;
-                currentLength = writer.Length;
-            }
-
-            LocalDebug("下载地址:" + url);
             try
             {
+                // A resume keeps the file, whose length is the offset; a download from zero
+                // empties it first. A file that can't be opened fails the attempt.
+                if (bUseContinue && File.Exists(savePath))
+                {
+                    writer = new FileStream(savePath, FileMode.OpenOrCreate, FileAccess.Write);
+                    totalLength = writer.Length;
+                    currentLength = writer.Length;
+                
+                }
+                else
+                {
+                    writer = new FileStream(savePath, FileMode.Create, FileAccess.Write);
+                    totalLength = 0;
+                    currentLength = writer.Length;
+                }
+
+                LocalDebug("下载地址:" + url);
                 myHttpWebResponse = myHttpWebRequest.GetResponse();
 
                 LocalDebug("Headers=" + myHttpWebResponse.Headers);

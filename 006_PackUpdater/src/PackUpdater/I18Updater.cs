@@ -115,13 +115,12 @@ namespace PackUpdater
             string prop = GetProp(key);
             string result = "";
             // Splits on the two-character sequence backslash-n in the text; e.g. "a\nb" gives "a"
-            // and "b", and every part including the last gets a real newline. A missing key passes
-            // null and throws.
+            // and "b", joined by a real newline. A missing key passes null and throws.
             foreach (string part in Regex.Split(prop, "\\\\n", RegexOptions.IgnoreCase))
             {
                 result = result + part + "\n";
             }
-            return result;
+            return result.Remove(result.Length - 1);
         }
     }
 }

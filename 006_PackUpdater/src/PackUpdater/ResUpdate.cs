@@ -176,7 +176,7 @@ namespace PackUpdater
             LocalVersion = VersionData.Parse(www.text);
             LocalAppInfo = UpdateUtil.GetAppInfo();
 
-            string url = UpdateUtil.AutoUpdateURL + "version.txt?db=" + Time.deltaTime;
+            string url = UpdateUtil.AutoUpdateURL + "version.txt?db=" + UnityEngine.Random.RandomRange(0, 10000);
             www = new WWW(url);
 
             yield return www;
@@ -194,7 +194,7 @@ namespace PackUpdater
             SaveFile(www.text, UpdateUtil.LocalTempPath + "version.txt");
 
             var appUrl = UpdateUtil.AutoUpdateURL + MakeAppVersionFilename("app_version/{PackageName}.txt", LocalAppInfo.packageName);
-            appUrl = appUrl + "?db=" + Time.deltaTime;
+            appUrl = appUrl + "?db=" + UnityEngine.Random.RandomRange(0, 10000);
             www = new WWW(appUrl);
             yield return www;
             if (www.error != null)
@@ -319,7 +319,7 @@ namespace PackUpdater
         void SaveFile(string text, string filePath)
         {
             FileStream sw = new FileStream(filePath, FileMode.Create);
-            byte[] data = System.Text.Encoding.ASCII.GetBytes(text);
+            byte[] data = System.Text.Encoding.UTF8.GetBytes(text);
             sw.Write(data, 0, data.Length);
             sw.Close();
         }
@@ -328,6 +328,13 @@ namespace PackUpdater
         {
             WWW www = new WWW(UpdateUtil.ServerFileListURL + "?db=" + UnityEngine.Random.RandomRange(0, 10000));
             yield return www;
+            if (www.error != null)
+            {
+                string errorStr = "Load server file list failed!";
+                Debug.LogError(errorStr + " url is " + www.url + " error is " + www.error);
+                _OnUpdateFailed(0, errorStr + " error is " + www.error);
+                yield break;
+            }
             serverFileDic = UpdateUtil.ParseBundleVersion(www.text);
             SaveFile(www.text, UpdateUtil.LocalTempPath + "bundle_version.txt");
             www = new WWW(UpdateUtil.LocalFileListURL);
@@ -486,7 +493,7 @@ namespace PackUpdater
             if (tempDic.ContainsKey("Version"))
             {
                 //如果緩存目錄的版本本服務器版本不一致，則清空目錄
-                if (UpdateUtil.CompareVersion(tempDic["Version"], ServerVersion.Version) < 0)
+                if (UpdateUtil.CompareVersion(tempDic["Version"], ServerVersion.Version) != 0)
                 {
                     DelTempSaveFiles();
                 }

@@ -158,6 +158,7 @@ namespace PackUpdater
         void OnUpdateVersionStepFailed(UpdateStep Step, string err)
         {
             Debug.LogError("UpdateVersion Setp: " + Step + " Err: " + err);
+            UpdateMsgBox.Instance.Show(err);
         }
 
         public void OnUpdateVersionStepCompleted(UpdateStep Step, object paramObj = null)
@@ -316,6 +317,7 @@ namespace PackUpdater
             if (www.error != null)
             {
                 Debug.LogError("read streaming file list failed! " + www.error);
+                UpdateMsgBox.Instance.Show("read streaming file list failed! " + www.error);
             }
             else
             {

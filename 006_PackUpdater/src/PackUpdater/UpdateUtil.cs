@@ -251,11 +251,11 @@ namespace PackUpdater
                             bundle.version = int.Parse(version);
                             bundle.crc = uint.Parse(crc);
                             // bool.Parse accepts "True"/"false" but not "1"; a trailing "\r" on
-                            // the last field makes it fail.
+                            // the last field makes it fail, and a failed entry is skipped.
                             bundle.enable = bool.Parse(enable);
                             dict.Add(key, bundle);
                         }
-                        catch (System.ArgumentException ae)
+                        catch (System.Exception ae)
                         {                            
                             Debug.LogWarning("ParseBundleVersion warning, key : " + key + " ex : " + ae);
                         }
