@@ -1,5 +1,5 @@
 // The rules the update rests on: version order, the bundle list and key=value parsing, and the
-// downloader's path check.
+// downloader's failures: a path leaving its folder, a file it can't open.
 using System.Collections.Generic;
 using System.IO;
 using System.Threading;
