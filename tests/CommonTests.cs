@@ -1,4 +1,4 @@
-// What part 001's scripts share: the query strings, the tip and confirm boxes, the cipher.
+// What the sign-in, account and payment scripts share: the query strings, the tip and confirm boxes, the cipher.
 using System.Collections.Generic;
 using UnityEngine;
 using Xunit;

@@ -1,4 +1,4 @@
-// Part 004's gameplay helpers: the object pool, the position and rotation animation, the sound
+// The gameplay helpers: the object pool, the position and rotation animation, the sound
 // tables and the guide dialog.
 using System.Linq;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The UI's material loader (part 005) and the packer's and launcher's lists (part 006).
+// The UI's material loader and the packer's and launcher's lists.
 using System;
 using System.IO;
 using Xunit;
