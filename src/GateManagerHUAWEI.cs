@@ -1,5 +1,5 @@
 using UnityEngine;
-using SelveLix = UJNet;
+using UJNet;
 
 /************************************************************************
 华为渠道GateManager 管理器的实现文件。
@@ -9,7 +9,7 @@ using SelveLix = UJNet;
 
 public class GateManagerHUAWEI : GateEntry
 {
-    private SelveLix.NetClient client;
+    private NetClient client;
 
 	public static GateManagerHUAWEI gateManagerHuaWei;
 

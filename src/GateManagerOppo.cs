@@ -1,5 +1,5 @@
 using UnityEngine;
-using SelveLix = UJNet;
+using UJNet;
 
 /************************************************************************
 OPPO渠道GateManager 管理器的实现文件。
@@ -11,7 +11,7 @@ public class GateManagerOppo : GateEntry
     /// Unlike GateManagerHUAWEI, this class has no Instance(); each object keeps its own client and
     /// settings.
     /// </summary>
-    private SelveLix.NetClient client;
+    private NetClient client;
 
     private string gateUrl = "http://bl.add.gamegate.example/";
 	private string appName = "sg_oppo";
