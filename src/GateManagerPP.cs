@@ -136,7 +136,7 @@ public class GateManagerPP : GateEntry
     {
         if (!string.IsNullOrEmpty(UserId))
 		{
-			ScopeHolder.attr["req_auth_key"] = Convert.ToString(UserId);
+			ScopeHolder.attr["req_auth_key"] = UserId;
 			Debug.Log(" ios pp  login ok, ppId " + UserId);
 			LoginGate();
 		}
@@ -162,8 +162,8 @@ public class GateManagerPP : GateEntry
     private void OnversionUpdate(Dictionary<string, string> data)
     {
         // Any non-zero error_code skips the update check and logs in as if no update were offered.
-        int num = Convert.ToInt32(data["error_code"]);
-        if (num != 0)
+        int errorCode = Convert.ToInt32(data["error_code"]);
+        if (errorCode != 0)
         {
             this.LoginAccount();
         }
@@ -171,25 +171,25 @@ public class GateManagerPP : GateEntry
         {
             // Type 0 means no update, 1 an optional update offered in a confirm box, and 2 a
             // forced update. Any other type does nothing, so login stalls.
-            int num2 = Convert.ToInt32(data["type"]);
+            int updateType = Convert.ToInt32(data["type"]);
             this.url = data["apk_url"];
-            string str = data["description"];
-            string data2 = data["apk_version"];
-            switch (num2)
+            string description = data["description"];
+            string apkVersion = data["apk_version"];
+            switch (updateType)
             {
                 case 0:
                     this.LoginAccount();
                     break;
                 case 1:
                     {
-                        ChangeUIEventArgs changeUIData = ConfirmBoxCtrl.CreateSelfArgs(null, str, I18NManager.Instance.GetProp("version.update.button.now"), I18NManager.Instance.GetProp("version.update.button.latter"));
+                        ChangeUIEventArgs changeUIData = ConfirmBoxCtrl.CreateSelfArgs(null, description, I18NManager.Instance.GetProp("version.update.button.now"), I18NManager.Instance.GetProp("version.update.button.latter"));
                         ConfirmBoxCtrl.Instance.OpenSelf(this, new CommonUtil.ChangeUIEventCallBack(this.OnVersionPrompted), null, changeUIData);
                         break;
                     }
                 case 2:
                     // The forced-update tip only opens the store URL; it never continues the
                     // login.
-                    TipBoxCtrl.Instance.Show(str, new CommonUtil.UIEventHandler(this.OnForceUpdate), this, ChangeUIEventArgs.Empty);
+                    TipBoxCtrl.Instance.Show(description, new CommonUtil.UIEventHandler(this.OnForceUpdate), this, ChangeUIEventArgs.Empty);
                     break;
             }
         }
@@ -200,10 +200,9 @@ public class GateManagerPP : GateEntry
         // Button 2 opens the update URL and button 1 continues the login; either one closes the
         // box and drops the callback. Any other id leaves the box open.
         closePanel = (destoryCallBack = false);
-        int num = callBackCMD;
-        if (num != 2)
+        if (callBackCMD != 2)
         {
-            if (num == 1)
+            if (callBackCMD == 1)
             {
                 this.LoginAccount();
                 closePanel = (destoryCallBack = true);
@@ -223,22 +222,22 @@ public class GateManagerPP : GateEntry
 
     private void LoginGate()
     {
-        UJObject obj2 = UJObject.NewInstance();
-        obj2.PutUtfString("seid", GetUniqLid());
-        obj2.PutUJObject("clinfo", CommonUtil.GetClientInfo());
-        this.client.SendRequest(null, 105, obj2, false, LK_LOGIN_GATE);
+        UJObject param = UJObject.NewInstance();
+        param.PutUtfString("seid", GetUniqLid());
+        param.PutUJObject("clinfo", CommonUtil.GetClientInfo());
+        this.client.SendRequest(null, 105, param, false, LK_LOGIN_GATE);
     }
 
     private void LoginAccount()
     {
-        UJObject obj2 = UJObject.NewInstance();
+        UJObject param = UJObject.NewInstance();
         // The value sent as lid is req_auth_key, which after a gate login holds the gate's lid or,
         // in debug, test_uid.
-        obj2.PutUtfString("lid", (string)ScopeHolder.attr["req_auth_key"]);
-        obj2.PutUtfString("license", license);
-        obj2.PutUtfString("uuid", uuid);
-        obj2.PutUJObject("clinfo", CommonUtil.GetClientInfo());
-        this.client.SendRequest(null, 100, obj2, false, LK_LOGIN_ACCOUNT);
+        param.PutUtfString("lid", (string)ScopeHolder.attr["req_auth_key"]);
+        param.PutUtfString("license", license);
+        param.PutUtfString("uuid", uuid);
+        param.PutUJObject("clinfo", CommonUtil.GetClientInfo());
+        this.client.SendRequest(null, 100, param, false, LK_LOGIN_ACCOUNT);
     }
 
     public string GetUniqLid()
@@ -269,7 +268,7 @@ public class GateManagerPP : GateEntry
             {
                 this.LoginGate_Itnl(param);
             }
-            else if (cmd == 1099)
+            else if (cmd == CMD_C2G_TOKEN)
             {
                 LoadGenPPid(param);
             }
@@ -280,16 +279,16 @@ public class GateManagerPP : GateEntry
     {
         // State -1 means a new account, 1 means an existing account, and -2 means refused with a
         // message. Other values do nothing.
-        int @int = param.GetInt("state");
+        int state = param.GetInt("state");
         int redeemEnabled = param.GetInt("redeemenabled");
         AbstractGameDefine.AbstractGame.RedeemEnabled = redeemEnabled;
-        double num2 = Convert.ToDouble(param.GetLong("svrtime"));
+        double serverTime = Convert.ToDouble(param.GetLong("svrtime"));
         // svrtime is converted to a double and back, so values above 2^53 can lose precision.
-        AbstractGameDefine.AbstractGame.ServerTime = (long)num2;
-        Debug.Log("server time: " + num2 + "/" + @int);
+        AbstractGameDefine.AbstractGame.ServerTime = (long)serverTime;
+        Debug.Log("server time: " + serverTime + "/" + state);
         Debug.Log("Login_Account_Itnl  ===================" + param.GetUtfString("msg"));
         AbstractGameDefine.AbstractGame.OnResponseLoaded();
-        if (@int == -1)
+        if (state == -1)
         {
             AbstractGameDefine.AbstractGame.OnNewAccountLogined();
 			
@@ -301,16 +300,16 @@ public class GateManagerPP : GateEntry
 			
             LevelLoadCtrl.Instance.HidePanel();
         }
-        else if (@int == 1)
+        else if (state == 1)
         {
-            long long2 = param.GetLong("aid");
+            long accountId = param.GetLong("aid");
             // account_id is set after LoadPlayerInfo is called. A listener that fires during that
             // call would still see the old value.
             AbstractGameDefine.AbstractGame.AddPlayerInfoLoadedListener(new AbstractGameDefine.OnPlayerInfoLoadedDelegate(loaded));
             AbstractGameDefine.AbstractGame.LoadPlayerInfo();
-            ScopeHolder.attr["account_id"] = long2;
+            ScopeHolder.attr["account_id"] = accountId;
         }
-        else if (@int == -2)
+        else if (state == -2)
         {
             TipBoxCtrl.Instance.Show(param.GetUtfString("msg"));
         }
@@ -319,28 +318,28 @@ public class GateManagerPP : GateEntry
     //获取pp授权后的id进行登入gate
     private void LoadGenPPid(UJObject param)
     {
-        int num = param.GetInt("state");
-        if (num != 1)
+        int state = param.GetInt("state");
+        if (state != 1)
         {
             TipBoxCtrl.Instance.Show(param.GetUtfString("msg"));
         }
         else
         {
             long uid = param.GetLong("userid");
-            Debug.Log("LoadGenPPid =====================================uid:" + uid + "state:" + num);
+            Debug.Log("LoadGenPPid =====================================uid:" + uid + "state:" + state);
             // For example, a userid of 12345 gives req_auth_key "ACC-PP-12345", which LoginGate
             // sends as seid.
             string uin = string.Format("ACC-PP-{0}", uid);
             ScopeHolder.attr["req_auth_key"] = uin;
-            Debug.Log(" PP Account login ok, uin " + (string)ScopeHolder.attr["req_auth_key"]);
+            Debug.Log(" PP Account login ok, uin " + ScopeHolder.attr["req_auth_key"]);
             this.LoginGate();
         }
     }
 
     private void LoginGate_Itnl(UJObject param)
     {
-        int @int = param.GetInt("state");
-        if (@int != 1)
+        int state = param.GetInt("state");
+        if (state != 1)
         {
             // A failed gate reply offers a retry under LK_LOGIN_GATE, so OnRetry sends the gate
             // request again.
@@ -348,18 +347,18 @@ public class GateManagerPP : GateEntry
         }
         else
         {
-            string utfString = param.GetUtfString("lid");
-            string str2 = param.GetUtfString("rdurl");
-            string str3 = param.GetUtfString("svrid");
-            Debug.Log("after gate " + utfString);
+            string lid = param.GetUtfString("lid");
+            string rdurl = param.GetUtfString("rdurl");
+            string svrid = param.GetUtfString("svrid");
+            Debug.Log("after gate " + lid);
             //测试用
-            Debug.Log("LoginGate_Itnl state ===================" + @int);
+            Debug.Log("LoginGate_Itnl state ===================" + state);
             Debug.Log("LoginGate_Itnl msg ===================" + param.GetUtfString("msg"));
-            ScopeHolder.attr["svrid"] = str3;
+            ScopeHolder.attr["svrid"] = svrid;
             // The gate's lid replaces the channel key, so the later account login identifies with
             // the gate's lid, not the ACC-PP id.
-            ScopeHolder.attr["req_auth_key"] = utfString;
-            ScopeHolder.attr["http_svr_url"] = str2;
+            ScopeHolder.attr["req_auth_key"] = lid;
+            ScopeHolder.attr["http_svr_url"] = rdurl;
             ScopeHolder.attr["account_id"] = -1;
             //测试账号
             if (ScopeHolder.globalAttr["debug"].Equals(bool.TrueString))
@@ -372,12 +371,12 @@ public class GateManagerPP : GateEntry
 
             // A jid saved by an earlier session becomes session_id. If none is saved, session_id
             // keeps its current value, which is "-1" right after Init.
-            string @string = PlayerPrefs.GetString(CommonUtil.GetPrefKey("uid-{0}.pref_key_jid"));
-            if (!string.IsNullOrEmpty(@string))
+            string jid = PlayerPrefs.GetString(CommonUtil.GetPrefKey("uid-{0}.pref_key_jid"));
+            if (!string.IsNullOrEmpty(jid))
             {
-                ScopeHolder.attr["session_id"] = @string;
+                ScopeHolder.attr["session_id"] = jid;
             }
-            Debug.Log("login gate ok " + utfString);
+            Debug.Log("login gate ok " + lid);
             this.LoginAccount();
         }
     }
