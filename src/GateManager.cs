@@ -9,8 +9,8 @@ public class GateManager : GateEntry
 {
 	private string gateUrl = "http://bl.apl.gamegate.example/";
 	private string appName = "sg_ipad";
-	private readonly static int LK_LOGIN_GATE = unchecked(-105);
-	private readonly static int LK_LOGIN_ACCOUNT = unchecked(-100);
+	private readonly static int LK_LOGIN_GATE = -105;
+	private readonly static int LK_LOGIN_ACCOUNT = -100;
 	private NetClient client;
 	private bool inited = false;
 	private bool running = true;

@@ -4,8 +4,8 @@ public class GateManager4NDAndroid : GateEntry
 {
 	private string gateUrl = "http://bl.91.gamegate.example/";
 	private string appName = "sg_add";
-	private readonly static int LK_LOGIN_GATE = unchecked(-105);
-	private readonly static int LK_LOGIN_ACCOUNT = unchecked(-100);
+	private readonly static int LK_LOGIN_GATE = -105;
+	private readonly static int LK_LOGIN_ACCOUNT = -100;
 	private NetClient client;
 	private bool inited = false;
 

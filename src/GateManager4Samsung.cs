@@ -11,8 +11,8 @@ public class GateManager4Samsung : GateEntry
 
 	private string gateUrl = "http://bl.add.gamegate.example/";
 	private string appName = "sg_add";
-	private readonly static int LK_LOGIN_GATE = unchecked(-105);
-	private readonly static int LK_LOGIN_ACCOUNT = unchecked(-100);
+	private readonly static int LK_LOGIN_GATE = -105;
+	private readonly static int LK_LOGIN_ACCOUNT = -100;
 	private bool inited = false;
 	private bool running = true;
 
