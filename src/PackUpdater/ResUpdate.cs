@@ -357,7 +357,7 @@ namespace PackUpdater
 
         void OnDownLoadProgress(int id, float pro, int flag, string error)
         {
-            if (flag == 2)
+            if (flag == (int)DbDownLoad.Flagnum.No)
             {
                 _isError = true;
                 _error = error;
@@ -366,7 +366,7 @@ namespace PackUpdater
             if (_fileStartsDic.ContainsKey(id))
             {
                 DownFileStart tempFileStart = _fileStartsDic[id];
-                if (flag == 1)
+                if (flag == (int)DbDownLoad.Flagnum.Ok)
                 {
                     tempFileStart.Prog = 1;
                     m_nComplettedCount++;
@@ -416,7 +416,7 @@ namespace PackUpdater
                 foreach (var s in dic.Keys)
                 {
                     id++;
-                    _fileStartsDic[id] = new DownFileStart {Id = id,Prog = 0,Flag = 2  };
+                    _fileStartsDic[id] = new DownFileStart {Id = id,Prog = 0,Flag = (int)DbDownLoad.Flagnum.No  };
                     _testDl.DownLoad(id,ServerUpdateConfig.AutoUpdateUrl, s);
                 }
             }
