@@ -44,7 +44,7 @@ public class UIDefaultMaterialLoader : IUIMaterialLoader {
 	public Material Load(string materialName, UIMaterialLoaderDefine.LoadCallbackDelegate callback, System.Object paramObj1, System.Object paramObj2 )
 	{				
 		// Returns null when no material of that name exists under RelativeDirInResources.
-		Material mat = (Material)Resources.Load<Material>(UIMaterialLoaderDefine.RelativeDirInResources + materialName);
+		Material mat = Resources.Load<Material>(UIMaterialLoaderDefine.RelativeDirInResources + materialName);
 		return mat;
 	}
 	

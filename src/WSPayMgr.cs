@@ -43,7 +43,7 @@ public class WSPayMgr : MonoBehaviour {
 		Debug.Log("SendWSPayOrde.userId" + userID);
 		data["user_id"] = string.Format("ACC-WS-{0}", userID);
 		data["server_id"] = serverID;
-		data["price"] = (double)((float)price / 100f);
+		data["price"] = (float)price / 100f;
 		data["item_id"] = itemId;
 		data["is_test"] = true;
 		data["lg_channel_id"] =	ScopeHolder.globalAttr[string.Format("{0}.channel", st)]; 

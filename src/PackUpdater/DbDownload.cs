@@ -342,7 +342,7 @@ namespace PackUpdater
                 // failure.
                 while ((count = stream.Read(array, 0, array.Length)) > 0&& _isQuit==false)
                 {
-                    currentLength += (long)count;
+                    currentLength += count;
                     writer.Write(array, 0, count);
                     DbProgressBar(currentLength, totalLength, filedata.Id,  (int)Flagnum.Loading,error);
                     writer.Flush();
