@@ -387,12 +387,12 @@ namespace PackUpdater
 
             if (www.error != null) //原始包或解压失败
             {
-                String str1 = "CheckVersionForOriginal load file failed!";
-                String str2 = " url is " + originalVersion;
-                String str3 = " error is " + www.error;
+                String message = "CheckVersionForOriginal load file failed!";
+                String urlInfo = " url is " + originalVersion;
+                String errorInfo = " error is " + www.error;
 
-                UnityEngine.Debug.LogError(str1 + str2 + str3);
-                OnUpdateVersionStepFailed(UpdateStep.CHECK_VERSION_FOR_ORIGINAL, str1 + str3);
+                UnityEngine.Debug.LogError(message + urlInfo + errorInfo);
+                OnUpdateVersionStepFailed(UpdateStep.CHECK_VERSION_FOR_ORIGINAL, message + errorInfo);
             }
             else
             {
@@ -411,10 +411,10 @@ namespace PackUpdater
                     // 本地读取，比较后再决定是否更新
                     VersionData localVersionData = VersionData.Parse(www.text);
                     www = null;
-                    int flag = UpdateUtil.CompareVersion(originalVersionData.Version, localVersionData.Version);
+                    int compare = UpdateUtil.CompareVersion(originalVersionData.Version, localVersionData.Version);
                     // Only a strictly newer bundled version replaces local data; equal or older
                     // local versions keep the cache.
-                    if (flag > 0)// 需要替换
+                    if (compare > 0)// 需要替换
                     {
                         OnUpdateVersionStepCompleted(UpdateStep.CHECK_VERSION_FOR_ORIGINAL, CheckVersionForOriginalResult.GREATER_THAN_LOCAL_VERSION);
                     }
