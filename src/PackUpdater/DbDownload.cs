@@ -242,10 +242,10 @@ namespace PackUpdater
             var myHttpWebRequest = MyHttpClient.DbGetWebRequest(url, out ret);
             WebResponse myHttpWebResponse = null;
             long currentLength = 0;
-            long totalLength = 0;
-            // totalLength is the resume offset; totalLength1 becomes offset plus the response
+            long offset = 0;
+            // offset is where a resume starts; totalLength becomes offset plus the response
             // length, i.e. the expected final size.
-            long totalLength1 = 0;
+            long totalLength = 0;
             FileStream writer = null;
             try
             {
@@ -254,14 +254,14 @@ namespace PackUpdater
                 if (bUseContinue && File.Exists(savePath))
                 {
                     writer = new FileStream(savePath, FileMode.OpenOrCreate, FileAccess.Write);
-                    totalLength = writer.Length;
+                    offset = writer.Length;
                     currentLength = writer.Length;
                 
                 }
                 else
                 {
                     writer = new FileStream(savePath, FileMode.Create, FileAccess.Write);
-                    totalLength = 0;
+                    offset = 0;
                     currentLength = writer.Length;
                 }
 
@@ -269,11 +269,11 @@ namespace PackUpdater
                 myHttpWebResponse = myHttpWebRequest.GetResponse();
 
                 LocalDebug("Headers=" + myHttpWebResponse.Headers);
-                totalLength1 = totalLength + myHttpWebResponse.ContentLength;
+                totalLength = offset + myHttpWebResponse.ContentLength;
 
                 // Example: 400 bytes on disk and a 1000-byte response give 1400, not 400, so the
                 // request is redone with Range 400- to fetch only the rest.
-                if (totalLength != 0 && totalLength1 != currentLength)
+                if (offset != 0 && totalLength != currentLength)
                 {
                     if (myHttpWebResponse != null)
                     {
@@ -287,12 +287,12 @@ namespace PackUpdater
                     }
 
                     myHttpWebRequest = MyHttpClient.DbGetWebRequest(url, out ret);
-                    LocalDebug("AddRange=" + totalLength  + " savePath=" + savePath + " url=" + url);
+                    LocalDebug("AddRange=" + offset  + " savePath=" + savePath + " url=" + url);
                     // The int cast limits resuming to offsets below about 2 GB.
-                    myHttpWebRequest.AddRange((int)totalLength);
-                    writer.Seek(totalLength, SeekOrigin.Begin);
+                    myHttpWebRequest.AddRange((int)offset);
+                    writer.Seek(offset, SeekOrigin.Begin);
                     myHttpWebResponse = myHttpWebRequest.GetResponse();
-                    totalLength1 = totalLength + myHttpWebResponse.ContentLength;
+                    totalLength = offset + myHttpWebResponse.ContentLength;
                 }
                 result = true;
             }
@@ -310,9 +310,9 @@ namespace PackUpdater
             }
             // Equal sizes mean the file on disk is already complete, so nothing is read and the
             // attempt succeeds.
-            if (result && totalLength1 != currentLength)
+            if (result && totalLength != currentLength)
             {
-                result=ReadData(myHttpWebResponse, writer, filedata, totalLength, totalLength1);
+                result=ReadData(myHttpWebResponse, writer, filedata, offset, totalLength);
             }
             DbClose(writer);
             if (myHttpWebResponse != null)
