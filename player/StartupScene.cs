@@ -73,7 +73,7 @@ public static class StartupScene
                 GameObject button = Child(go, field.Name);
                 button.AddComponent<UILabel>();
                 UIButton component = button.AddComponent<UIButton>();
-                field.SetValue(screen, field.FieldType == typeof(UIButton) ? (object)component : button);
+                field.SetValue(screen, field.FieldType == typeof(UIButton) ? component : button);
             }
             else if (typeof(MonoBehaviour).IsAssignableFrom(field.FieldType) && field.FieldType.Assembly == typeof(UILabel).Assembly)
             {

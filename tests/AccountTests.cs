@@ -266,7 +266,7 @@ public class AccountTests
     [Fact]
     public void ThePanelsLogoutForgetsTheUserAndDismissHidesIt()
     {
-        GameRun run = SignedIn("accounts");
+        SignedIn("accounts");
 
         CityPanel.Logout();
         Assert.Null(AccMgr.dranenexUser);

@@ -3,7 +3,6 @@ using System.Net;
 using System.Net.Sockets;
 using UJNet;
 using UJNet.Data;
-using UnityEngine;
 using Xunit;
 
 public class NetClientTests

@@ -6,7 +6,7 @@ public static class NGUITools
     /// <summary>Instantiates the prefab under the parent, at its origin.</summary>
     public static GameObject AddChild(GameObject parent, GameObject prefab)
     {
-        GameObject go = (GameObject)Object.Instantiate(prefab);
+        GameObject go = Object.Instantiate(prefab);
         go.transform.parent = parent.transform;
         go.transform.localPosition = Vector3.zero;
         go.transform.localRotation = Quaternion.identity;

@@ -76,7 +76,7 @@ public class SsoServer
         reply["dranenexId"] = Wisdes.Encrypt(a == null ? "" : a.Id);
         reply["email"] = Wisdes.Encrypt(a == null ? "" : a.Email);
         reply["deviceId"] = Wisdes.Encrypt(a == null ? "" : a.Device);
-        reply["spUsers"] = new JsonArray(a == null ? new JsonNode[0] : a.SpUsers.Select(u => (JsonNode)u.DeepClone()).ToArray());
+        reply["spUsers"] = new JsonArray(a == null ? new JsonNode[0] : a.SpUsers.Select(u => u.DeepClone()).ToArray());
         return reply;
     }
 

@@ -2,7 +2,6 @@
 // OnGUI pass records its windows, texts and buttons, one line each, for the player to print
 // (Engine.ScreenText). A caption the player presses waits until a button of that caption is
 // drawn, which then returns true once.
-using System.Collections.Generic;
 using System.Text;
 
 namespace UnityEngine
