@@ -214,7 +214,7 @@ public class GateManagerTstore : GateEntry
 		string uin = string.Format("ACC-WS-{0}", accMgr.dranenexUser._dranenex_id);
 		
 		ScopeHolder.attr["req_auth_key"] = uin;
-        Debug.Log(" WS Account login ok, uin " + (string)ScopeHolder.attr["req_auth_key"]);
+        Debug.Log(" WS Account login ok, uin " + ScopeHolder.attr["req_auth_key"]);
 		this.LoginGate();
 	}
 
