@@ -191,9 +191,9 @@ public class GateManager4TWMIOS : GateEntry
 		int redeemEnabled = param.GetInt("redeemenabled");
 		AbstractGame.RedeemEnabled = redeemEnabled;
 		// The server time passes through a double before being cast back to long.
-		double st = Convert.ToDouble( param.GetLong("svrtime"));
-		AbstractGame.ServerTime = (long)st;
-		Debug.Log("server time: " + st + "/" + state);
+		double serverTime = Convert.ToDouble( param.GetLong("svrtime"));
+		AbstractGame.ServerTime = (long)serverTime;
+		Debug.Log("server time: " + serverTime + "/" + state);
 		string serverId = param.GetUtfString("svrid");
 		
 		ScopeHolder.attr["svrid"] = serverId;

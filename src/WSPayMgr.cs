@@ -39,14 +39,14 @@ public class WSPayMgr : MonoBehaviour {
 		this.productID = itemId;
 
 		JsonData data = new JsonData();
-		string st = ScopeHolder.globalAttr["current_stype"];
+		string stype = ScopeHolder.globalAttr["current_stype"];
 		Debug.Log("SendWSPayOrde.userId" + userID);
 		data["user_id"] = string.Format("ACC-WS-{0}", userID);
 		data["server_id"] = serverID;
 		data["price"] = (float)price / 100f;
 		data["item_id"] = itemId;
 		data["is_test"] = true;
-		data["lg_channel_id"] =	ScopeHolder.globalAttr[string.Format("{0}.channel", st)]; 
+		data["lg_channel_id"] =	ScopeHolder.globalAttr[string.Format("{0}.channel", stype)]; 
 		data["currency"] = CURRENCY;
 		data["pay_channel_id"] = PAY_CHANNEL_ID;
 		data["language"] =LANGUAGE;

@@ -33,7 +33,7 @@ namespace PackUpdater
         /// <summary>
         /// 下载指定的URl文件
         /// </summary>
-        void DownLoad(int id, string urlPaht, string fileName);
+        void DownLoad(int id, string urlPath, string fileName);
 
         /// <summary>
         /// 关闭
