@@ -148,11 +148,11 @@ public class GateManagerPP : GateEntry
 
     private void OnOnSessionInvalide()
     {
-        TipBoxCtrl.Instance.Show(I18NManager.Instance.GetProp("duoku.session.Invalide"), new CommonUtil.UIEventHandler(this.LoginDuoku), this, ChangeUIEventArgs.Empty);
+        TipBoxCtrl.Instance.Show(I18NManager.Instance.GetProp("duoku.session.Invalide"), new CommonUtil.UIEventHandler(this.ReloadLoginScene), this, ChangeUIEventArgs.Empty);
     }
 
 
-    private void LoginDuoku(object sender, ChangeUIEventArgs args)
+    private void ReloadLoginScene(object sender, ChangeUIEventArgs args)
     {
 
         base.StartCoroutine(ChannelUtil.LoadScene(1));
