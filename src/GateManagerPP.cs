@@ -155,7 +155,7 @@ public class GateManagerPP : GateEntry
     private void ReloadLoginScene(object sender, ChangeUIEventArgs args)
     {
 
-        base.StartCoroutine(ChannelUtil.LoadScene(1));
+        StartCoroutine(ChannelUtil.LoadScene(1));
 
     }
 
